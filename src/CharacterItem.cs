@@ -1,0 +1,84 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class CharacterItem : MonoBehaviour
+{
+    private Button chaBtn;
+
+    [SerializeField]
+    private Text characterText;
+
+    [SerializeField]
+    private Text commentText;
+
+    private ZiKuData data;
+
+    void Awake()
+    {
+        chaBtn = GetComponent<Button>();
+
+        chaBtn.onClick.AddListener(ClickChaBtn);
+    }
+
+    private void ClickChaBtn()
+    {
+        PostDataHelper.GenerateZiKuInfo(data.Id);
+        View.OpenViewInStack(ViewIndex.FontDetail);
+    }
+
+    public void Set(ZiKuData data)
+    {
+        this.data = data;
+
+        string tempText = string.Empty;
+        string commentString = string.Empty;
+        int textLength = 1;
+        switch (LanguageSettings.CurrentLanguage)
+        {
+            case 0:
+                tempText = data.JianTiZi;
+                commentString = data.JParaphrase;
+                break;
+            case 1:
+                tempText = data.FanTiZi;
+                commentString = data.JParaphrase;
+                break;
+            case 2:
+                tempText = data.FanTiZi;
+                commentString = data.FParaphrase;
+                break;
+        }
+        if (!string.IsNullOrEmpty(tempText))
+        {
+            textLength = tempText.Split('-').Length;
+        }
+        
+
+        characterText.text = tempText;
+
+        characterText.fontSize = CalculateFontSize(textLength);
+    }
+
+    private int CalculateFontSize(int count)
+    {
+        int fontSize = 200;
+
+        switch (count)
+        {
+            case 1:
+                fontSize = 200;
+                break;
+            case 2:
+                fontSize = 130;
+                break;
+            case 3:
+                fontSize = 90;
+                break;
+            default:
+                fontSize = 90;
+                break;
+        }
+
+        return fontSize;
+    }
+}

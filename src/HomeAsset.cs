@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class HomeAsset : MonoBehaviour
+{
+    public int LoginRecord { get; set; }
+}
