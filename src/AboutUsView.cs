@@ -62,13 +62,13 @@ public class AboutUsView : View
             // Only CN, EN and FR are handled; any other language leaves the old content in place.
             switch(LanguageSettings.CurrentLanguage)
             {
-                case (int)LanguageIndex.CN:
+                case Language.CHINESE_SIMPLIFIED:
                     content.text = ret.Data.Content;
                     break;
-                case (int)LanguageIndex.EN:
+                case Language.ENGLISH:
                     content.text = ret.Data.YContent;
                     break;
-                case (int)LanguageIndex.FR:
+                case Language.CHINESE_TRADITIONAL:
                     content.text = ret.Data.FContent;
                     break;
             }

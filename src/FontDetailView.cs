@@ -103,7 +103,7 @@ public class FontDetailView : View
 
             switch (LanguageSettings.CurrentLanguage)
             {
-                case (int)Lang.SimplifiedChinese:
+                case Language.CHINESE_SIMPLIFIED:
                     {
                         hanzi.text = recZiKuInfo.Data.JianTiZi;
                         // Entries are joined by '-', e.g. "A-B" gives 2 parts and font size 90.
@@ -149,7 +149,7 @@ public class FontDetailView : View
                     }
                 // Traditional and English show the traditional form and video but the same
                 // paraphrase, words and synonyms as simplified.
-                case (int)Lang.TraditionalChinese:
+                case Language.CHINESE_TRADITIONAL:
                     {
                         hanzi.text = recZiKuInfo.Data.FanTiZi;
                         count = recZiKuInfo.Data.FanTiZi.Split('-').Length;
@@ -189,7 +189,7 @@ public class FontDetailView : View
                         vedioControl.LoadVedio(video);
                         break;
                     }
-                case (int)Lang.English:
+                case Language.ENGLISH:
                     {
                         hanzi.text = recZiKuInfo.Data.FanTiZi;
                         count = recZiKuInfo.Data.FanTiZi.Split('-').Length;

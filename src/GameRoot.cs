@@ -12,4 +12,10 @@ public class GameRoot : MonoBehaviour
 
         View.OpenViewNoStack(ViewIndex.Start);
     }
+
+    // Android 的返回键交给页面栈回退
+    void Update()
+    {
+        if (Input.GetKeyDown(KeyCode.Escape)) View.BackView();
+    }
 }

@@ -33,7 +33,7 @@ public class LanguageSettings
 
             for (int i = 0; i < scList.Count; i++)
             {
-                dicTextWithID.Add(scList[i].ID, scList[i].CN);
+                dicTextWithID.Add(scList[i].ID, scList[i].TW);
             }
         }
         else

@@ -46,7 +46,7 @@ public class WXManager : MonoBehaviour
     /// <summary>
     /// 分享网页
     /// </summary>
-    public void ShareWebPage(WXScene scene, string url, string title, string content, byte[] thumb)
+    public void ShareWebPage(ShareManager.WXScene scene, string url, string title, string content, byte[] thumb)
     {
         pluginObject.Call("ShareWebPage", (int)scene, url, title, content, thumb);
     }

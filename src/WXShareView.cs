@@ -81,14 +81,14 @@ public class WXShareView : View
     /// </summary>
     private void ShareSession(byte[] thumb)
     {
-        WXManager.Instance.ShareWebPage(WXScene.WXSceneSession, UrlHelper.WXShareWebPage, "学懂汉字精品课程", "学懂汉字,爱上学中文", thumb);
+        WXManager.Instance.ShareWebPage(ShareManager.WXScene.Session, UrlHelper.WXShareWebPage, "学懂汉字精品课程", "学懂汉字,爱上学中文", thumb);
 
         GoBack();
     }
 
     private void ShareTimeline(byte[] thumb)
     {
-        WXManager.Instance.ShareWebPage(WXScene.WXSceneTimeline, UrlHelper.WXShareWebPage, "学懂汉字精品课程", "学懂汉字,爱上学中文", thumb);
+        WXManager.Instance.ShareWebPage(ShareManager.WXScene.Timeline, UrlHelper.WXShareWebPage, "学懂汉字精品课程", "学懂汉字,爱上学中文", thumb);
 
         GoBack();
     }
