@@ -128,6 +128,7 @@ public static class SceneBuilder
                     value = new[] { Label(parent, owner.IsSubclassOf(typeof(View)) ? (3000 + (int)IndexOf(owner) * 10).ToString() : owner == typeof(CourseItem) ? "3500" : "3510") };
                 else if (f.FieldType == typeof(Text[])) value = Words(parent, f.Name);
                 else if (Prefabs.TryGetValue(key, out Type item)) value = Prefab(item, f.FieldType);
+                else if (f.FieldType == typeof(GameObject[])) value = new[] { 0, 1, 2 }.Select(i => Child(parent, f.Name + i)).ToArray();
                 else if (f.FieldType == typeof(GameObject)) value = Widget(parent, f.Name);
                 else if (typeof(Transform).IsAssignableFrom(f.FieldType)) value = Child(parent, f.Name).transform;
                 else if (typeof(Component).IsAssignableFrom(f.FieldType)) value = Component(parent, f.Name, f.FieldType);

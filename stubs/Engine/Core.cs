@@ -548,6 +548,7 @@ namespace UnityEngine
         /// <summary>Forgets the scene and the clock, for a new run in the same process.</summary>
         public static void Reset()
         {
+            foreach (GameObject root in roots.ToList()) DestroyNow(root);
             roots.Clear();
             prefabs.Clear();
             pendingDestroy.Clear();

@@ -10,9 +10,9 @@ using UnityEngine;
 
 namespace SimpleSQL
 {
-    /// <summary>SimpleSQL's primary key; sqlite-net takes it for its own, as it derives from it.</summary>
+    /// <summary>SimpleSQL's primary key, on which UpdateTable and Delete find the row.</summary>
     [AttributeUsage(AttributeTargets.Property)]
-    public class PrimaryKey : SQLite.PrimaryKeyAttribute { }
+    public class PrimaryKey : Attribute { }
 
     public class SimpleSQLManager : MonoBehaviour
     {
@@ -73,9 +73,26 @@ namespace SimpleSQL
 
         public int InsertAll(System.Collections.IEnumerable objects) { return Connection.InsertAll(objects); }
 
-        public int UpdateTable(object obj) { return Connection.Update(obj); }
+        public int UpdateTable(object obj)
+        {
+            PropertyInfo key = Key(obj.GetType());
+            PropertyInfo[] rest = obj.GetType().GetProperties().Where(p => p != key).ToArray();
+            string sets = string.Join(", ", rest.Select(p => "\"" + p.Name + "\" = ?"));
+            object[] args = rest.Select(p => p.GetValue(obj)).Append(key.GetValue(obj)).ToArray();
+            return Connection.Execute("update \"" + obj.GetType().Name + "\" set " + sets + " where \"" + key.Name + "\" = ?", args);
+        }
 
-        public int Delete<T>(T obj) { return Connection.Delete(obj); }
+        public int Delete<T>(T obj)
+        {
+            PropertyInfo key = Key(typeof(T));
+            return Connection.Execute("delete from \"" + typeof(T).Name + "\" where \"" + key.Name + "\" = ?", key.GetValue(obj));
+        }
+
+        static PropertyInfo Key(Type type)
+        {
+            return type.GetProperties().FirstOrDefault(p => p.GetCustomAttribute<PrimaryKey>() != null)
+                ?? throw new InvalidOperationException(type.Name + " has no PrimaryKey");
+        }
 
         void OnDestroy() { Close(); }
 

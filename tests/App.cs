@@ -1,0 +1,75 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts the app as the player does (its scene, its loop, its commands) in a fresh data folder,
+/// with the app's static state as a new process has it.
+/// </summary>
+public static class App
+{
+    static Dictionary<FieldInfo, object> initial;
+
+    public static string DataPath { get; private set; }
+
+    /// <summary>Starts the app; the same data folder again is the next run on the same phone.</summary>
+    public static void Start(string lang = "zh_CN.UTF-8", string dataPath = null)
+    {
+        var fields = typeof(View).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters)
+            .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+            .Where(f => !f.IsLiteral && !f.IsInitOnly);
+        if (initial == null) initial = fields.ToDictionary(f => f, f => f.GetValue(null));
+        else foreach (var pair in initial) pair.Key.SetValue(null, pair.Value);
+
+        DataPath = dataPath ?? Directory.CreateTempSubdirectory("app-").FullName;
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", DataPath);
+        Environment.SetEnvironmentVariable("LC_ALL", null);
+        Environment.SetEnvironmentVariable("LC_MESSAGES", null);
+        Environment.SetEnvironmentVariable("LANG", lang);
+        SceneBuilder.Build();
+        Program.Settle();
+    }
+
+    /// <summary>Starts the app and waits out the splash, so Home shows.</summary>
+    public static void StartHome(string lang = "zh_CN.UTF-8", string dataPath = null)
+    {
+        Start(lang, dataPath);
+        Do("wait 9");
+    }
+
+    public static string Do(string command) { return Program.Run(command); }
+
+    public static string Screen { get { return Program.Show(); } }
+
+    public static bool Shows(ViewIndex page) { return View.ViewDic[page].gameObject.activeSelf; }
+
+    public static T Get<T>(string path) where T : Component
+    {
+        return PlayerLoop.SceneObjects().Where(o => o.GetComponent<T>() != null)
+            .Last(o => Path(o).EndsWith(path)).GetComponent<T>();
+    }
+
+    static string Path(GameObject go)
+    {
+        string path = go.name;
+        for (Transform t = go.transform.parent; t != null; t = t.parent) path = t.gameObject.name + "/" + path;
+        return path;
+    }
+
+    /// <summary>What the speaker and the log printed while the action ran.</summary>
+    public static string Printed(Action action)
+    {
+        TextWriter old = Console.Out;
+        var w = new StringWriter();
+        Console.SetOut(w);
+        try { action(); }
+        finally { Console.SetOut(old); }
+        return w.ToString();
+    }
+}
