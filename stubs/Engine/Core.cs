@@ -552,7 +552,6 @@ namespace UnityEngine
             roots.Clear();
             prefabs.Clear();
             pendingDestroy.Clear();
-            frameHooks.Clear();
             Time.time = 0;
             Time.frameCount = 0;
         }

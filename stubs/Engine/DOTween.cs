@@ -63,7 +63,7 @@ namespace DG.Tweening
         }
 
         /// <summary>Forgets the running tweens, for a new run in the same process.</summary>
-        public static void Reset() { running.Clear(); hooked = false; }
+        public static void Reset() { running.Clear(); }
     }
 
     public static class ShortcutExtensions
