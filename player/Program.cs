@@ -17,7 +17,8 @@ public static class Program
 
     const string Help = @"commands:
   show                      the screen: active pages, their widgets, OnGUI labels
-  click PATH                click a button (PATH: its object path, or the end of it)
+  click PATH                click a button (PATH: its object path, or the end of it;
+                            PATH#N: the N-th of several with that path)
   type PATH TEXT            type into an input field and end the edit
   toggle PATH on|off        set a toggle
   drag PATH VALUE           drag a slider or scrollbar to VALUE (0..1)
@@ -129,11 +130,14 @@ public static class Program
         return path;
     }
 
+    /// <summary>The active object at the path; PATH#N takes the N-th of several (list items share names).</summary>
     static GameObject FindObject(string path, Func<GameObject, bool> has)
     {
-        var found = PlayerLoop.SceneObjects().Where(o => o.activeInHierarchy && has(o) && (PathOf(o) == path || PathOf(o).EndsWith("/" + path))).ToList();
-        if (found.Count == 0) throw new ArgumentException("nothing active at " + path);
-        return found[found.Count - 1];
+        string[] p = path.Split('#');
+        var found = PlayerLoop.SceneObjects().Where(o => o.activeInHierarchy && has(o) && (PathOf(o) == p[0] || PathOf(o).EndsWith("/" + p[0]))).ToList();
+        int n = p.Length > 1 ? int.Parse(p[1]) : found.Count;
+        if (n < 1 || n > found.Count) throw new ArgumentException("nothing active at " + path);
+        return found[n - 1];
     }
 
     static T Find<T>(string path) { return FindObject(path, o => o.GetComponent<T>() != null).GetComponent<T>(); }
@@ -169,6 +173,8 @@ public static class Program
             if (o.GetComponent<Scrollbar>() is Scrollbar bar) bits.Add("scrollbar " + bar.value.ToString("0.##", CultureInfo.InvariantCulture));
             if (o.GetComponent<Image>() is Image image) bits.Add("image " + (image.sprite == null ? "none" : image.sprite.texture.name ?? "sprite") + (image.sprite == null ? "" : " " + image.sprite.texture.width + "x" + image.sprite.texture.height));
             if (o.GetComponent<Button>() != null) bits.Add("(button)");
+            if (o.GetComponent<RenderHeads.Media.AVProVideo.MediaPlayer>() is RenderHeads.Media.AVProVideo.MediaPlayer video && video.VideoPath != null)
+                bits.Add("video " + video.VideoPath + (video.IsPlaying() ? " playing " : " paused ") + (video.GetCurrentTimeMs() / 1000).ToString("0.0", CultureInfo.InvariantCulture) + "/" + (video.GetDurationMs() / 1000).ToString("0.0", CultureInfo.InvariantCulture) + " s");
             if (c.localScale != Vector3.one) bits.Add("scale " + c.localScale);
             w.WriteLine("  " + PathOf(o) + (bits.Count > 0 ? " " + string.Join(" ", bits) : ""));
             Describe(c, w);

@@ -56,6 +56,8 @@ public class CharacterItem : MonoBehaviour
 
         characterText.text = tempText;
 
+        commentText.text = commentString;
+
         characterText.fontSize = CalculateFontSize(textLength);
     }
 

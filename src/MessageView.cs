@@ -99,9 +99,10 @@ public class MessageView : View
                 switch (LanguageSettings.CurrentLanguage)
                 {
                     case Language.ENGLISH:
-                        // English and simplified Chinese need Content; traditional Chinese needs
-                        // YContent, so items without text for the current language are skipped.
-                        if (string.IsNullOrEmpty(recMessageList.Data[i].Content))
+                        // English needs YContent, simplified and traditional Chinese need
+                        // Content (the fields MessageItem shows), so items without text for the
+                        // current language are skipped.
+                        if (string.IsNullOrEmpty(recMessageList.Data[i].YContent))
                         {
                             continue;
                         }
@@ -115,7 +116,7 @@ public class MessageView : View
                         Instantiate(messageItem, systemMessageParent).GetComponent<MessageItem>().Set(recMessageList.Data[i]);
                         break;
                     case Language.CHINESE_TRADITIONAL:
-                        if (!string.IsNullOrEmpty(recMessageList.Data[i].YContent))
+                        if (!string.IsNullOrEmpty(recMessageList.Data[i].Content))
                         {
                             Instantiate(messageItem, systemMessageParent).GetComponent<MessageItem>().Set(recMessageList.Data[i]);
                         }
@@ -134,7 +135,8 @@ public class MessageView : View
     }
 
     /// <summary>
-    /// Same rules as the system list, but filtered on Title or YTitle and marked as order messages.
+    /// Same rules as the system list, but filtered on YTitle for English and Title otherwise, and
+    /// marked as order messages.
     /// </summary>
     private void ResponseCallback2(string msg)
     {
@@ -154,7 +156,7 @@ public class MessageView : View
                 switch (LanguageSettings.CurrentLanguage)
                 {
                     case Language.ENGLISH:
-                        if (string.IsNullOrEmpty(recMessageList.Data[i].Title))
+                        if (string.IsNullOrEmpty(recMessageList.Data[i].YTitle))
                         {
                             continue;
                         }
@@ -170,7 +172,7 @@ public class MessageView : View
                     case Language.CHINESE_TRADITIONAL:
 
                         Debug.Log("s");
-                        if (!string.IsNullOrEmpty(recMessageList.Data[i].YTitle))
+                        if (!string.IsNullOrEmpty(recMessageList.Data[i].Title))
                         {
                             Debug.Log("sss : " + recMessageList.Data[i].YContent);
                             Instantiate(messageItem, orderMessageParent).GetComponent<MessageItem>().Set(recMessageList.Data[i], true);

@@ -25,6 +25,7 @@ public class VedioView : View
     #region 自定义参数
     bool isPlayingOnScrub;
     float setVideoSeekSliderValue;
+    Coroutine showElementCoroutine;
     #endregion
 
     #region 继承方法
@@ -221,9 +222,9 @@ public class VedioView : View
          
             OnVideoSeekSlider();
 
-            // StopCoroutine given a new enumerator does not stop the running ShowElement, so an
-            // earlier hide timer keeps running.
-            StopCoroutine(ShowElement());
+            // The running ShowElement is stopped by its handle, so an earlier hide timer cannot
+            // hide the controls during the drag.
+            if (showElementCoroutine != null) { StopCoroutine(showElementCoroutine); }
         }
     }
 
@@ -237,7 +238,7 @@ public class VedioView : View
             mediaPlayer.Control.Play();
             isPlayingOnScrub = false;
 
-            StartCoroutine(ShowElement());
+            showElementCoroutine = StartCoroutine(ShowElement());
         }
     }
 
@@ -314,12 +315,12 @@ public class VedioView : View
         // again after 3 seconds.
         if (elementParent.activeSelf)
         {
-            StopCoroutine(ShowElement());
+            if (showElementCoroutine != null) { StopCoroutine(showElementCoroutine); }
             elementParent.SetActive(false);
         }
         else
         {
-            StartCoroutine(ShowElement());
+            showElementCoroutine = StartCoroutine(ShowElement());
         }
     }
 

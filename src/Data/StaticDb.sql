@@ -71,4 +71,4 @@ INSERT INTO simplifiedchinese VALUES ('3280', '世界挑战', 'World challenge',
 INSERT INTO simplifiedchinese VALUES ('3500', '挑战', 'Challenge', '挑戰');
 INSERT INTO simplifiedchinese VALUES ('3510', '开始挑战', 'Start', '開始挑戰');
 INSERT INTO simplifiedchinese VALUES ('3600', '播放次数：{0}', 'Played {0} times', '播放次數：{0}');
-INSERT INTO simplifiedchinese VALUES ('3610', '客服电话：{0}', 'Support: {0}', '客服電話：{0}');
+INSERT INTO simplifiedchinese VALUES ('3610', '{0}', '{0}', '{0}');

@@ -25,8 +25,9 @@ namespace UnityEngine.Events
             foreach (var (target, method, args) in persistent.ToArray())
             {
                 if (target == null) continue;
-                object[] a = args.Length > 0 || !passArg ? args : new[] { arg };
-                target.GetType().InvokeMember(method, BindingFlags.InvokeMethod | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, target, a);
+                MethodInfo m = target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                object[] a = m.GetParameters().Length == 0 ? null : args.Length > 0 || !passArg ? args : new[] { arg };
+                m.Invoke(target, a);
             }
         }
 

@@ -22,6 +22,7 @@ namespace UnityEngine.Networking
     public class DownloadHandler
     {
         internal byte[] data = new byte[0];
+        internal string source;
         public byte[] bytes { get { return data; } }
         public string text { get { return System.Text.Encoding.UTF8.GetString(data); } }
     }
@@ -37,7 +38,7 @@ namespace UnityEngine.Networking
             get
             {
                 var (w, h) = Png.Size(data);
-                return new Texture2D(w, h) { png = data };
+                return new Texture2D(w, h) { png = data, name = source };
             }
         }
     }
@@ -117,7 +118,11 @@ namespace UnityEngine.Networking
                 HttpResponseMessage response = await client.SendAsync(message).ConfigureAwait(false);
                 responseCode = (long)response.StatusCode;
                 byte[] body = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
-                if (downloadHandler != null) downloadHandler.data = body;
+                if (downloadHandler != null)
+                {
+                    downloadHandler.data = body;
+                    downloadHandler.source = new Uri(url).Segments.Last();
+                }
                 if (isHttpError) error = "HTTP/1.1 " + responseCode + " " + response.ReasonPhrase;
             }
             catch (Exception e)
