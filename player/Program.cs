@@ -115,10 +115,9 @@ public static class Program
     public static void Settle()
     {
         PlayerLoop.Frame(FrameTime);
-        for (int i = 0; i < 100 && UnityWebRequest.PendingCount > 0; i++)
+        for (int i = 0; i < 200 && (UnityWebRequest.PendingCount > 0 || UnityWebRequest.FinishedLastFrame); i++)
         {
             UnityWebRequest.WaitForPending();
-            PlayerLoop.Frame(FrameTime);
             PlayerLoop.Frame(FrameTime);
         }
     }

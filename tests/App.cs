@@ -15,6 +15,8 @@ using Xunit;
 public static class App
 {
     static Dictionary<FieldInfo, object> initial;
+    static string server;
+    static int phones;
 
     public static string DataPath { get; private set; }
 
@@ -27,6 +29,8 @@ public static class App
         if (initial == null) initial = fields.ToDictionary(f => f, f => f.GetValue(null));
         else foreach (var pair in initial) pair.Key.SetValue(null, pair.Value);
 
+        if (server == null) server = CourseServer.Start("http://127.0.0.1:0").Urls.First();
+        Environment.SetEnvironmentVariable("COURSE_SERVER_URL", server);
         DataPath = dataPath ?? Directory.CreateTempSubdirectory("app-").FullName;
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", DataPath);
         Environment.SetEnvironmentVariable("LC_ALL", null);
@@ -44,6 +48,40 @@ public static class App
     }
 
     public static string Do(string command) { return Program.Run(command); }
+
+    public static void Do(params string[] commands) { foreach (string c in commands) Program.Run(c); }
+
+    /// <summary>A phone number that no earlier test has used on the course server.</summary>
+    public static string NewPhone() { return "1390000" + (++phones).ToString("0000"); }
+
+    /// <summary>The code that the SMS gateway's stand-in sent while the command ran.</summary>
+    public static string Code(string command)
+    {
+        var m = System.Text.RegularExpressions.Regex.Match(Printed(() => Do(command)), @"code (\d{6})");
+        Assert.True(m.Success, "no SMS code was sent");
+        return m.Groups[1].Value;
+    }
+
+    /// <summary>Registers a new user from Home through the sign-in prompt; returns the phone.</summary>
+    public static string Register(string nickname = "小明同学", string password = "abc123")
+    {
+        string phone = NewPhone();
+        Do("click Home/avatarBtn", "click LoginPrompt/goLoginBtn", "click Login/createAccountBtn",
+            "type Register/nicknameInput " + nickname, "type Register/phoneInput " + phone);
+        string code = Code("click Register/smsBtn");
+        Do("type Register/smsInput " + code, "type Register/passwordInput " + password,
+            "type Register/confirmPasswordInput " + password, "toggle Register/agreeToggle on", "click Register/confirmBtn");
+        return phone;
+    }
+
+    /// <summary>Signs in by phone from Home.</summary>
+    public static void Login(string phone, string password = "abc123")
+    {
+        Do("click Home/avatarBtn", "click LoginPrompt/goLoginBtn", "type Login/account " + phone,
+            "type Login/password " + password, "click Login/loginBtn");
+    }
+
+    public static string Text(string path) { return Get<UnityEngine.UI.Text>(path).text; }
 
     public static string Screen { get { return Program.Show(); } }
 

@@ -238,7 +238,7 @@ public static class CourseServer
         UserRecord u = ByPhone(phone);
         if (u == null) return Reply(PhoneNotRegistered);
         u.Pwd = S(b, "newPwd");
-        return new { Flag = true, Message = "密码设置成功", Data = "", StateCode = "" };
+        return new { Flag = true, Message = "密码设置成功", Data = (object)null, StateCode = "" };
     }
 
     static IEnumerable<JsonNode> Paged(IEnumerable<JsonNode> list, JsonObject b)

@@ -132,13 +132,18 @@ namespace UnityEngine.Networking
             }
         }
 
+        /// <summary>Whether a request finished in the last frame, so its caller resumes in the next.</summary>
+        public static bool FinishedLastFrame { get; private set; }
+
         static void Finish()
         {
+            FinishedLastFrame = false;
             foreach (var p in pending.ToArray())
             {
                 if (!p.task.IsCompleted) continue;
                 pending.Remove(p);
                 p.op.isDone = true;
+                FinishedLastFrame = true;
             }
         }
 
