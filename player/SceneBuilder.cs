@@ -76,6 +76,9 @@ public static class SceneBuilder
             var view = (View)page.AddComponent(type);
             typeof(View).GetField("viewIndex", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(view, index);
             Fill(view);
+            // A page's prompt text sits in its prompt panel, which shows and hides it.
+            if (page.transform.Cast<Transform>().FirstOrDefault(c => c.gameObject.name == "curPrompt") is Transform panel)
+                page.transform.Cast<Transform>().First(c => c.gameObject.name == "promptText").SetParent(panel);
         }
 
         for (int i = 1; i <= 4; i++)

@@ -4,7 +4,7 @@ using Xunit;
 /// <summary>Register, phone login, auto-login, logout and password reset against the course server's replacement.</summary>
 public class AccountTests
 {
-    static string Prompt(string page) { return App.Text(page + "/promptText"); }
+    static string Prompt(string page) { return App.Text(page + "/curPrompt/promptText"); }
 
     [Fact]
     public void ANewUserRegistersBySmsCodeAndHomeShowsTheCutNickname()
