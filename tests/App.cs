@@ -87,10 +87,12 @@ public static class App
 
     public static bool Shows(ViewIndex page) { return View.ViewDic[page].gameObject.activeSelf; }
 
+    /// <summary>The component at the path's end; PATH#N takes the N-th of several.</summary>
     public static T Get<T>(string path) where T : Component
     {
-        return PlayerLoop.SceneObjects().Where(o => o.GetComponent<T>() != null)
-            .Last(o => Path(o).EndsWith(path)).GetComponent<T>();
+        string[] p = path.Split('#');
+        var found = PlayerLoop.SceneObjects().Where(o => o.GetComponent<T>() != null && Path(o).EndsWith(p[0])).ToList();
+        return found[p.Length > 1 ? int.Parse(p[1]) - 1 : found.Count - 1].GetComponent<T>();
     }
 
     static string Path(GameObject go)
