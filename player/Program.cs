@@ -23,6 +23,7 @@ public static class Program
   toggle PATH on|off        set a toggle
   drag PATH VALUE           drag a slider or scrollbar to VALUE (0..1)
   back                      press the back key
+  link N                    open the N-th link of the web view shown
   open VIEWINDEX            open a page in the stack, as a caller does
   send OBJECT METHOD TEXT   what SendMessage does for a device plug-in's callback
   add CLASS                 add a component by class name on a new object
@@ -90,7 +91,8 @@ public static class Program
                 }
                 else target.GetComponent<Scrollbar>().value = value;
                 break;
-            case "back": Input.PressKey(KeyCode.Escape); break;
+            case "back": if (!UniWebView.PressBack()) Input.PressKey(KeyCode.Escape); break;
+            case "link": UniWebView.ShownViews.Last().OpenLink(int.Parse(rest) - 1); break;
             case "open": View.OpenViewInStack((ViewIndex)Enum.Parse(typeof(ViewIndex), rest)); break;
             case "send":
                 string[] s = rest.Split(' ', 3);
@@ -151,6 +153,11 @@ public static class Program
             if (!page.gameObject.activeInHierarchy) continue;
             w.WriteLine("[" + page.gameObject.name + "]");
             Describe(page, w);
+        }
+        foreach (UniWebView web in UniWebView.ShownViews)
+        {
+            w.WriteLine("[web view] " + web.Url);
+            for (int i = 0; i < web.Links.Count; i++) w.WriteLine("  link " + (i + 1) + ": " + web.Links[i].text + " -> " + web.Links[i].href);
         }
         GUILayout.Labels.Clear();
         PlayerLoop.DrawGUI();

@@ -76,6 +76,13 @@ public static class SceneBuilder
             var view = (View)page.AddComponent(type);
             typeof(View).GetField("viewIndex", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(view, index);
             Fill(view);
+            // A page's toggles form one group, so that one of them is on at a time.
+            Toggle[] toggles = page.transform.Cast<Transform>().Select(c => c.GetComponent<Toggle>()).Where(t => t != null).ToArray();
+            if (toggles.Length > 1)
+            {
+                ToggleGroup group = page.AddComponent<ToggleGroup>();
+                foreach (Toggle t in toggles) t.group = group;
+            }
             // A page's prompt text sits in its prompt panel, which shows and hides it.
             if (page.transform.Cast<Transform>().FirstOrDefault(c => c.gameObject.name == "curPrompt") is Transform panel)
                 page.transform.Cast<Transform>().First(c => c.gameObject.name == "promptText").SetParent(panel);

@@ -50,7 +50,8 @@ public class AccountPagesTests
 
         App.Do("click PersonalCenter/avatarBtn", "click PersonalInfo/avatarBtn");
         Assert.True(App.Get<Toggle>("PersonalAvatar/avatarToggle04").isOn);
-        App.Do("toggle PersonalAvatar/avatarToggle04 off", "toggle PersonalAvatar/avatarToggle02 on", "click PersonalAvatar/confirmBtn");
+        App.Do("toggle PersonalAvatar/avatarToggle02 on", "click PersonalAvatar/confirmBtn");
+        Assert.False(App.Get<Toggle>("PersonalAvatar/avatarToggle04").isOn);
         Assert.False(App.Shows(ViewIndex.PersonalAvatar));
         Assert.EndsWith("/img/touxiang_02.png", DBHelper.DynamicQuery<User>(4).Status);
         Assert.Equal("touxiang_02.png", App.Get<Image>("PersonalInfo/avatarImg").sprite.texture.name);

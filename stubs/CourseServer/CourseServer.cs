@@ -29,11 +29,17 @@ public static class CourseServer
     class UserRecord
     {
         public string Id, UserName, Pwd, NickName, HeadImg = "", Phone, CreateTime;
-        public string Session;
+        public string Session, Identity;
+    }
+
+    class Order
+    {
+        public string Id, UserId, Goods, Price, CreateTime;
     }
 
     static readonly object gate = new object();
     static readonly List<UserRecord> users = new List<UserRecord>();
+    static readonly List<Order> orders = new List<Order>();
     static readonly Dictionary<string, (string code, DateTime issued)> codes = new Dictionary<string, (string, DateTime)>();
     static readonly Dictionary<string, List<DateTime>> smsLog = new Dictionary<string, List<DateTime>>();
     static readonly Random random = new Random();
@@ -100,8 +106,36 @@ public static class CourseServer
                 return Results.Json(new { Flag = c != null, Message = c == null ? NotFound : Ok, Data = "", StateCode = "" }, Json);
             }
         });
+        Post(app, Login + "LoginFastNew", LoginFastNew);
+        Post(app, Login + "BindMobile", BindMobile);
+        app.MapGet("/sns/userinfo", (string access_token, string openid) =>
+        {
+            JsonNode account = settings["wechatAccounts"].AsArray().FirstOrDefault(a => S(a.AsObject(), "openid") == openid);
+            if (account == null || access_token != "at_" + openid) return Results.Json(new { errcode = 40001, errmsg = "invalid credential" });
+            return Results.Json(account, Json);
+        });
         Post(app, "/Api/v1/User/MessageList", b => MessageList(b, messages));
-        Post(app, "/Api/v1/User/OrderMessageList", b => MessageList(b, new JsonArray()));
+        Post(app, "/Api/v1/User/OrderMessageList", b => MessageList(b, OrderMessages(S(b, "userId"))));
+        app.MapGet("/HTML/index.html", (string yuyan, string userid) => Page(yuyan == "yingwen" ? "Mall" : "商城",
+            string.Concat(settings["goods"].AsArray().Select(g => Link("order.html?goods=" + S(g.AsObject(), "id") + "&userid=" + userid + "&yuyan=" + yuyan,
+                S(g.AsObject(), string.IsNullOrEmpty(yuyan) ? "jianti" : yuyan) + " ¥" + S(g.AsObject(), "price"))))
+            + Link("uniwebview://close", yuyan == "yingwen" ? "Close" : "关闭")));
+        app.MapGet("/HTML/order.html", (string goods, string userid, string yuyan) =>
+        {
+            lock (gate)
+            {
+                JsonNode g = settings["goods"].AsArray().FirstOrDefault(x => S(x.AsObject(), "id") == goods);
+                if (g == null || users.All(u => u.Id != userid)) return Page("!", Link("uniwebview://close", "关闭"));
+                var order = new Order { Id = "o" + (orders.Count + 1).ToString("0000"), UserId = userid, Goods = goods, Price = S(g.AsObject(), "price"), CreateTime = Now() };
+                orders.Add(order);
+                return Page(order.Id + " ¥" + order.Price, Link("uniwebview://webCallU3d?orderRecId=" + order.Id + "&paytype=alipay", "支付宝 Alipay")
+                    + Link("uniwebview://WXPay?orderRecId=" + order.Id + "&paytype=wxpay", "微信支付 WeChat Pay") + Link("uniwebview://close", "关闭"));
+            }
+        });
+        Post(app, "/Api/v1/Order/OrderPay", OrderPay);
+        Post(app, "/Api/v1/Game/GetPumpkin", GetPumpkin);
+        app.MapGet("/H5Game/Lang26/", (string courseid, string yuyan) =>
+            Page("Lang26 " + courseid, Link("uniwebview://close", yuyan == "yingwen" ? "Close" : "关闭")));
         Post(app, "/Api/v1/SystemSetUps/SystemSetUpInfo", b =>
         {
             JsonNode s = settings["setups"].AsArray().FirstOrDefault(x => S(x.AsObject(), "type") == S(b, "type"));
@@ -159,6 +193,92 @@ public static class CourseServer
         "moov"u8.CopyTo(moov.AsSpan(4));
         mvhd.CopyTo(moov, 8);
         return ftyp.Concat(moov).ToArray();
+    }
+
+    static IResult Page(string title, string body)
+    {
+        return Results.Content("<html><head><meta charset=\"utf-8\"><title>" + title + "</title></head><body><h1>" + title + "</h1>" + body + "</body></html>", "text/html; charset=utf-8");
+    }
+
+    static string Link(string href, string text)
+    {
+        return "<p><a href=\"" + System.Net.WebUtility.HtmlEncode(href) + "\">" + text + "</a></p>";
+    }
+
+    static JsonArray OrderMessages(string userId)
+    {
+        var list = new JsonArray();
+        foreach (Order o in orders.Where(x => x.UserId == userId))
+        {
+            JsonObject g = settings["goods"].AsArray().First(x => S(x.AsObject(), "id") == o.Goods).AsObject();
+            list.Add(new JsonObject
+            {
+                ["Id"] = o.Id, ["MessagesId"] = o.Id, ["IsRead"] = 0, ["CreateTime"] = o.CreateTime,
+                ["Title"] = "订单 " + o.Id + "：" + S(g, "jianti") + " ¥" + o.Price + "，待支付",
+                ["FTitle"] = "訂單 " + o.Id + "：" + S(g, "fanti") + " ¥" + o.Price + "，待支付",
+                ["YTitle"] = "Order " + o.Id + ": " + S(g, "yingwen") + " ¥" + o.Price + ", unpaid",
+                ["Content"] = "", ["FContent"] = "", ["YContent"] = "",
+            });
+        }
+        return list;
+    }
+
+    static object OrderPay(JsonObject b)
+    {
+        Order o = orders.FirstOrDefault(x => x.Id == S(b, "orderRecId"));
+        if (o == null) return Reply(NotFound);
+        if (S(b, "paytype") == "wxpay")
+        {
+            var p = new SortedDictionary<string, string>(StringComparer.Ordinal)
+            {
+                ["appid"] = "wx-app", ["partnerid"] = "1900000109", ["prepayid"] = "wx" + o.Id + o.CreateTime.Replace(" ", "").Replace("-", "").Replace(":", ""),
+                ["package"] = "Sign=WXPay", ["noncestr"] = Guid.NewGuid().ToString("N"), ["timestamp"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString(),
+            };
+            string signed = string.Join("&", p.Select(kv => kv.Key + "=" + kv.Value)) + "&key=course-server-key";
+            p["sign"] = Convert.ToHexString(System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes(signed)));
+            return new { Total = 1, Flag = true, Message = Ok, Data = p, StateCode = "" };
+        }
+        string info = "app_id=course-app&biz_content={\"out_trade_no\":\"" + o.Id + "\",\"total_amount\":\"" + o.Price + "\",\"subject\":\"" + o.Goods + "\"}&method=alipay.trade.app.pay&timestamp=" + o.CreateTime;
+        return new { Total = 1, Flag = true, Message = Ok, Data = new { orderinfo = System.Net.WebUtility.HtmlEncode(info) }, StateCode = "" };
+    }
+
+    static object GetPumpkin(JsonObject b)
+    {
+        JsonNode course = courses.FirstOrDefault(c => S(c.AsObject(), "Id") == S(b, "courseId"));
+        var words = course == null ? new List<string>() : JsonNode.Parse(S(course.AsObject(), "WordStockJson")).AsArray().Select(w => S(w.AsObject(), "JianTiZi")).ToList();
+        if (words.Count == 0) return new { Flag = false, Message = NotFound, Data = (object)null, StateCode = "" };
+        var steps = words.Select((w, i) => new { StepId = (i + 1).ToString(), Word = w, AudioUrl = "", GameId = "Lang26", errWord = words.Where(x => x != w).ToList() });
+        return new { Flag = true, Message = Ok, Data = steps.ToList(), StateCode = "" };
+    }
+
+    static UserRecord ByIdentity(string identity) { return users.FirstOrDefault(u => u.Identity != null && u.Identity == identity); }
+
+    static object LoginFastNew(JsonObject b)
+    {
+        UserRecord u = ByIdentity(S(b, "identity"));
+        if (u == null) return Reply(Ok);
+        u.NickName = S(b, "nickName");
+        u.HeadImg = S(b, "headImg");
+        u.Session = Guid.NewGuid().ToString("N");
+        return Reply(Ok, UserData(u));
+    }
+
+    static object BindMobile(JsonObject b)
+    {
+        string phone = S(b, "phone");
+        string error = CheckCode(phone, "BindMobile", S(b, "yzm"));
+        if (error != null) return Reply(error);
+        UserRecord u = ByPhone(phone);
+        if (u == null)
+        {
+            u = new UserRecord { Id = "u" + (users.Count + 1).ToString("0000"), UserName = phone, Pwd = "", Phone = phone, CreateTime = Now() };
+            users.Add(u);
+        }
+        u.Identity = S(b, "identity");
+        u.NickName = S(b, "nickName");
+        u.HeadImg = S(b, "headImg");
+        u.Session = Guid.NewGuid().ToString("N");
+        return Reply(Ok, UserData(u));
     }
 
     static object Reply(string message, object data = null)

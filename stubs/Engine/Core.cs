@@ -201,7 +201,8 @@ namespace UnityEngine
         {
             foreach (Component c in components.ToArray())
             {
-                MethodInfo m = c.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                MethodInfo m = c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                    .FirstOrDefault(x => x.Name == methodName && x.GetParameters().Length <= 1);
                 if (m != null) m.Invoke(c, m.GetParameters().Length == 0 ? null : new[] { value });
             }
         }

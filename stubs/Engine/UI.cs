@@ -47,11 +47,28 @@ namespace UnityEngine.UI
 
         bool on;
         public ToggleEvent onValueChanged = new ToggleEvent();
+        public ToggleGroup group;
 
         public bool isOn
         {
             get { return on; }
-            set { if (on != value) { on = value; onValueChanged.Invoke(value); } }
+            set
+            {
+                if (on == value) return;
+                on = value;
+                if (value && group != null) group.TurnOffOthers(this);
+                onValueChanged.Invoke(value);
+            }
+        }
+    }
+
+    /// <summary>The scene's group of toggles: turning one on turns the others off.</summary>
+    public class ToggleGroup : MonoBehaviour
+    {
+        internal void TurnOffOthers(Toggle on)
+        {
+            foreach (Transform t in transform)
+                if (t.GetComponent<Toggle>() is Toggle other && other != on && other.group == this) other.isOn = false;
         }
     }
 
