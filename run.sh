@@ -8,5 +8,6 @@ export COURSE_SERVER_URL="${COURSE_SERVER_URL:-http://127.0.0.1:5080}"
 dotnet stubs/CourseServer/bin/Debug/net10.0/CourseServer.dll "$COURSE_SERVER_URL" &
 server=$!
 trap 'kill $server 2>/dev/null' EXIT
-for _ in $(seq 50); do curl -s -o /dev/null "$COURSE_SERVER_URL/Api/v1/User/OfficialPhone" && break; sleep 0.2; done
+hostport=${COURSE_SERVER_URL#*://}; hostport=${hostport%%/*}
+for _ in $(seq 100); do (exec 3<>"/dev/tcp/${hostport%:*}/${hostport##*:}") 2>/dev/null && break; sleep 0.2; done
 dotnet player/bin/Debug/net10.0/player.dll

@@ -1,6 +1,7 @@
-// Stand-in for UnityEngine.Networking's UnityWebRequest, sending real HTTP requests. With the
-// setting COURSE_SERVER_URL, every request goes to that address instead of the host the code
-// names, keeping path and query. The operation finishes on a later frame of the player loop.
+// Stand-in for UnityEngine.Networking's UnityWebRequest, sending real HTTP requests. Every request
+// goes to the address of the setting COURSE_SERVER_URL (http://127.0.0.1:5080 when unset) instead
+// of the host the code names, keeping path and query. The operation finishes on a later frame of
+// the player loop.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -90,7 +91,8 @@ namespace UnityEngine.Networking
         public static string Redirect(string address)
         {
             string target = Environment.GetEnvironmentVariable("COURSE_SERVER_URL");
-            if (string.IsNullOrEmpty(target) || !Uri.TryCreate(address, UriKind.Absolute, out Uri uri)) return address;
+            if (string.IsNullOrEmpty(target)) target = "http://127.0.0.1:5080";
+            if (!Uri.TryCreate(address, UriKind.Absolute, out Uri uri)) return address;
             return target.TrimEnd('/') + uri.PathAndQuery;
         }
 
