@@ -281,7 +281,6 @@ namespace UnityEngine
 
     public sealed class Coroutine : YieldInstruction
     {
-        internal readonly MonoBehaviour owner;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal readonly IEnumerator root;
         internal object waitingOn;
@@ -289,14 +288,13 @@ namespace UnityEngine
         internal int steppedFrame;
         internal bool done;
 
-        internal Coroutine(MonoBehaviour owner, IEnumerator routine)
+        internal Coroutine(IEnumerator routine)
         {
-            this.owner = owner;
             root = routine;
             stack.Push(routine);
         }
 
-        /// <summary>Runs the routine to its next yield; returns false once it has ended.</summary>
+        /// <summary>Runs the routine to its next yield; sets done once it has ended.</summary>
         internal void Step()
         {
             waitingOn = null;
@@ -343,7 +341,7 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
-            var co = new Coroutine(this, routine);
+            var co = new Coroutine(routine);
             co.Step();
             if (!co.done) coroutines.Add(co);
             return co;

@@ -46,8 +46,6 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction call) { listeners.Add(call); }
 
-        public void RemoveAllListeners() { listeners.Clear(); }
-
         public void Invoke()
         {
             InvokePersistent(null, false);
