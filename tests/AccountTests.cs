@@ -65,6 +65,7 @@ public class AccountTests
         Assert.Equal("Ale...", App.Text("Home/nickName"));
         Assert.Equal("touxiang_04.png", App.Get<Image>("Home/avatarImg").sprite.texture.name);
 
+        App.RestartServer();
         App.StartHome("en_US.UTF-8", App.DataPath);
         Assert.Equal("Ale...", App.Text("Home/nickName"));
         App.Do("click Home/avatarBtn");

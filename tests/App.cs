@@ -15,7 +15,8 @@ using Xunit;
 public static class App
 {
     static Dictionary<FieldInfo, object> initial;
-    static string server;
+    static Microsoft.AspNetCore.Builder.WebApplication server;
+    static readonly string serverState = Directory.CreateTempSubdirectory("course-server-").FullName;
     static int phones;
 
     public static string DataPath { get; private set; }
@@ -29,8 +30,8 @@ public static class App
         if (initial == null) initial = fields.ToDictionary(f => f, f => f.GetValue(null));
         else foreach (var pair in initial) pair.Key.SetValue(null, pair.Value);
 
-        if (server == null) server = CourseServer.Start("http://127.0.0.1:0").Urls.First();
-        Environment.SetEnvironmentVariable("COURSE_SERVER_URL", server);
+        if (server == null) server = CourseServer.Start("http://127.0.0.1:0", serverState);
+        Environment.SetEnvironmentVariable("COURSE_SERVER_URL", server.Urls.First());
         DataPath = dataPath ?? Directory.CreateTempSubdirectory("app-").FullName;
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", DataPath);
         Environment.SetEnvironmentVariable("LC_ALL", null);
@@ -45,6 +46,13 @@ public static class App
     {
         Start(lang, dataPath);
         Do("wait 9");
+    }
+
+    /// <summary>Stops the course server and starts it again on its kept state, as its next run.</summary>
+    public static void RestartServer()
+    {
+        server.StopAsync().GetAwaiter().GetResult();
+        server = CourseServer.Start("http://127.0.0.1:0", serverState);
     }
 
     public static string Do(string command) { return Program.Run(command); }

@@ -37,6 +37,7 @@ public class DeviceTests
         App.Do("click Home/avatarBtn", "click PersonalCenter/avatarBtn", "type PersonalInfo/nicknameInput 小爱", "click PersonalInfo/returnBtn",
             "click PersonalCenter/returnBtn");
 
+        App.RestartServer();
         App.StartHome(dataPath: App.DataPath);
         Assert.Equal("小爱", App.Text("Home/nickName"));
         App.Do("click Home/avatarBtn", "click PersonalCenter/logoutBtn", "click Home/avatarBtn", "click LoginPrompt/goLoginBtn", "click Login/wechatLoginBtn");

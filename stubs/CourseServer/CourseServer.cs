@@ -1,7 +1,8 @@
 // Replacement of the app's course server: ASP.NET Core's own web server on 127.0.0.1, with a
 // handler for each address that the app calls, answering in the shapes of the app's RecModel.cs
-// from the data in Data/ and the state it keeps while it runs (users, sessions, codes, plays).
-// The SMS gateway's stand-in prints each code on the console.
+// from the data in Data/ and its state: the users, orders and play counts, kept between its runs in
+// state.json of COURSE_SERVER_STATE_PATH (default ./course-server-state); sessions and SMS codes
+// stay in memory. The SMS gateway's stand-in prints each code on the console.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -24,12 +25,20 @@ public static class CourseServer
     static readonly TimeSpan CodeLife = TimeSpan.FromMinutes(5);
     const int SmsPerHour = 5;
 
-    static readonly JsonSerializerOptions Json = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+    static readonly JsonSerializerOptions Json = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping, IncludeFields = true };
 
     class UserRecord
     {
-        public string Id, UserName, Pwd, NickName, HeadImg = "", Phone, CreateTime;
-        public string Session, Identity;
+        public string Id, UserName, Pwd, NickName, HeadImg = "", Phone, CreateTime, Identity;
+        [System.Text.Json.Serialization.JsonIgnore] public string Session;
+    }
+
+    /// <summary>What the server keeps between its runs.</summary>
+    class State
+    {
+        public List<UserRecord> Users = new List<UserRecord>();
+        public List<Order> Orders = new List<Order>();
+        public Dictionary<string, int> Plays = new Dictionary<string, int>();
     }
 
     class Order
@@ -38,8 +47,9 @@ public static class CourseServer
     }
 
     static readonly object gate = new object();
-    static readonly List<UserRecord> users = new List<UserRecord>();
-    static readonly List<Order> orders = new List<Order>();
+    static List<UserRecord> users;
+    static List<Order> orders;
+    static string stateFile;
     static readonly Dictionary<string, (string code, DateTime issued)> codes = new Dictionary<string, (string, DateTime)>();
     static readonly Dictionary<string, List<DateTime>> smsLog = new Dictionary<string, List<DateTime>>();
     static readonly Random random = new Random();
@@ -49,19 +59,26 @@ public static class CourseServer
     public static void Main(string[] args)
     {
         string url = args.Length > 0 ? args[0] : "http://127.0.0.1:5080";
-        WebApplication app = Start(url);
+        WebApplication app = Start(url, Environment.GetEnvironmentVariable("COURSE_SERVER_STATE_PATH") ?? "course-server-state");
         Console.WriteLine("course server on " + string.Join(", ", app.Urls));
         app.WaitForShutdown();
     }
 
-    /// <summary>Starts the server on the address (port 0: a free port) and returns it running.</summary>
-    public static WebApplication Start(string url)
+    /// <summary>Starts the server on the address (port 0: a free port) with the state kept in the folder, and returns it running.</summary>
+    public static WebApplication Start(string url, string stateFolder)
     {
         string data = Path.Combine(AppContext.BaseDirectory, "Data");
         characters = JsonNode.Parse(File.ReadAllText(Path.Combine(data, "characters.json"))).AsArray();
         courses = JsonNode.Parse(File.ReadAllText(Path.Combine(data, "courses.json"))).AsArray();
         messages = JsonNode.Parse(File.ReadAllText(Path.Combine(data, "messages.json"))).AsArray();
         settings = JsonNode.Parse(File.ReadAllText(Path.Combine(data, "settings.json"))).AsObject();
+        Directory.CreateDirectory(stateFolder);
+        stateFile = Path.Combine(stateFolder, "state.json");
+        State state = File.Exists(stateFile) ? JsonSerializer.Deserialize<State>(File.ReadAllText(stateFile), Json) : new State();
+        users = state.Users;
+        orders = state.Orders;
+        foreach (JsonNode c in characters)
+            if (state.Plays.TryGetValue(S(c.AsObject(), "Id"), out int plays)) c["BoFangShuLiang"] = plays;
 
         WebApplicationBuilder builder = WebApplication.CreateBuilder(new WebApplicationOptions { ContentRootPath = AppContext.BaseDirectory });
         builder.Logging.ClearProviders();
@@ -70,6 +87,13 @@ public static class CourseServer
         Map(app, data);
         app.StartAsync().GetAwaiter().GetResult();
         return app;
+    }
+
+    /// <summary>Writes the users, orders and play counts after a change.</summary>
+    static void Save()
+    {
+        var state = new State { Users = users, Orders = orders, Plays = characters.ToDictionary(c => S(c.AsObject(), "Id"), c => c["BoFangShuLiang"].GetValue<int>()) };
+        File.WriteAllText(stateFile, JsonSerializer.Serialize(state, Json));
     }
 
     static void Post(WebApplication app, string path, Func<JsonObject, object> handler)
@@ -103,6 +127,7 @@ public static class CourseServer
             {
                 JsonNode c = characters.FirstOrDefault(x => S(x.AsObject(), "Id") == id);
                 if (c != null) c["BoFangShuLiang"] = c["BoFangShuLiang"].GetValue<int>() + 1;
+                Save();
                 return Results.Json(new { Flag = c != null, Message = c == null ? NotFound : Ok, Data = "", StateCode = "" }, Json);
             }
         });
@@ -128,6 +153,7 @@ public static class CourseServer
                 if (g == null || users.All(u => u.Id != userid)) return Page("!", Link("uniwebview://close", "关闭"));
                 var order = new Order { Id = "o" + (orders.Count + 1).ToString("0000"), UserId = userid, Goods = goods, Price = S(g.AsObject(), "price"), CreateTime = Now() };
                 orders.Add(order);
+                Save();
                 return Page(order.Id + " ¥" + order.Price, Link("uniwebview://webCallU3d?orderRecId=" + order.Id + "&paytype=alipay", "支付宝 Alipay")
                     + Link("uniwebview://WXPay?orderRecId=" + order.Id + "&paytype=wxpay", "微信支付 WeChat Pay") + Link("uniwebview://close", "关闭"));
             }
@@ -152,6 +178,7 @@ public static class CourseServer
             if (u == null) return Reply(ParaError);
             u.NickName = S(b, "nickName");
             u.HeadImg = S(b, "headImg");
+            Save();
             return Reply(Ok);
         });
         Post(app, "/Api/v1/User/UpdateHeadImg", b =>
@@ -159,6 +186,7 @@ public static class CourseServer
             UserRecord u = users.FirstOrDefault(x => x.Id == S(b, "userId") && x.Session != null);
             if (u == null) return Reply(ParaError);
             u.HeadImg = S(b, "headImg");
+            Save();
             return Reply(Ok);
         });
         app.MapGet("/video/{name}", (string name) =>
@@ -260,6 +288,7 @@ public static class CourseServer
         u.NickName = S(b, "nickName");
         u.HeadImg = S(b, "headImg");
         u.Session = Guid.NewGuid().ToString("N");
+        Save();
         return Reply(Ok, UserData(u));
     }
 
@@ -278,6 +307,7 @@ public static class CourseServer
         u.NickName = S(b, "nickName");
         u.HeadImg = S(b, "headImg");
         u.Session = Guid.NewGuid().ToString("N");
+        Save();
         return Reply(Ok, UserData(u));
     }
 
@@ -333,6 +363,7 @@ public static class CourseServer
             NickName = S(b, "nickName"), Phone = phone, CreateTime = Now(), Session = Guid.NewGuid().ToString("N")
         };
         users.Add(u);
+        Save();
         return Reply(Ok, new { UserId = u.Id, LastLoginId = u.Session });
     }
 
@@ -358,6 +389,7 @@ public static class CourseServer
         UserRecord u = ByPhone(phone);
         if (u == null) return Reply(PhoneNotRegistered);
         u.Pwd = S(b, "newPwd");
+        Save();
         return new { Flag = true, Message = "密码设置成功", Data = (object)null, StateCode = "" };
     }
 
