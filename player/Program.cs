@@ -52,6 +52,8 @@ public static class Program
                 Console.WriteLine("error: " + e.Message);
             }
         }
+        // One more frame, as Unity goes on running them: the last frame's log reaches outlog.txt.
+        PlayerLoop.Frame(FrameTime);
         return 0;
     }
 

@@ -16,10 +16,10 @@ using UnityEngine.UI;
 /// </summary>
 public static class SceneBuilder
 {
-    /// <summary>The pages drawn over the others, in drawing order.</summary>
+    /// <summary>The pages drawn over the others, in drawing order; the Wait page is drawn first, under all, until a request raises it.</summary>
     static readonly ViewIndex[] Overlays =
     {
-        ViewIndex.LoginPrompt, ViewIndex.WXShare, ViewIndex.ChallengePrompt, ViewIndex.Prompt, ViewIndex.FadePrompt, ViewIndex.Wait
+        ViewIndex.LoginPrompt, ViewIndex.WXShare, ViewIndex.ChallengePrompt, ViewIndex.Prompt, ViewIndex.FadePrompt
     };
 
     /// <summary>Prefab fields: the list items that come alive only through Instantiate.</summary>
@@ -68,7 +68,7 @@ public static class SceneBuilder
         Canvas = new GameObject("Canvas", typeof(RectTransform));
         var pages = typeof(View).Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(View)))
             .Select(t => (type: t, index: IndexOf(t)))
-            .OrderBy(p => Array.IndexOf(Overlays, p.index)).ThenBy(p => p.index);
+            .OrderBy(p => p.index == ViewIndex.Wait ? -2 : Array.IndexOf(Overlays, p.index)).ThenBy(p => p.index);
         foreach (var (type, index) in pages)
         {
             GameObject page = Child(Canvas.transform, index.ToString());

@@ -59,7 +59,7 @@ public class AboutUsView : View
         // Throws if the response does not parse into an object.
         if (ret.Message == MsgHelper.Success)
         {
-            // Only CN, EN and FR are handled; any other language leaves the old content in place.
+            // Only simplified Chinese, English and traditional Chinese are handled; any other language leaves the old content in place.
             switch(LanguageSettings.CurrentLanguage)
             {
                 case Language.CHINESE_SIMPLIFIED:

@@ -16,6 +16,9 @@ public class GameRoot : MonoBehaviour
     // Android 的返回键交给页面栈回退
     void Update()
     {
-        if (Input.GetKeyDown(KeyCode.Escape)) View.BackView();
+        if (Input.GetKeyDown(KeyCode.Escape))
+        {
+            View.BackView();
+        }
     }
 }

@@ -73,6 +73,7 @@ public class PayManager : MonoBehaviour {
     /// </summary>
     public void PluginCallBack(string text)
     {
-       
+        PromptHelper.Msg = text;
+        View.OpenViewNoStack(ViewIndex.FadePrompt);
     }
 }

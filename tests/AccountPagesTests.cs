@@ -67,13 +67,4 @@ public class AccountPagesTests
         Assert.Equal("大明", App.Text("Home/nickName"));
         Assert.Equal("touxiang_02.png", App.Get<Image>("Home/avatarImg").sprite.texture.name);
     }
-
-    [Fact]
-    public void TheSupportPageShowsTheNumberFromTheServer()
-    {
-        App.StartHome();
-        App.Register();
-        App.Do("click Home/avatarBtn", "click PersonalCenter/callBtn");
-        Assert.Equal("4008001234", App.Text("Phone/3610"));
-    }
 }

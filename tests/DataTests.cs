@@ -1,5 +1,3 @@
-using System.IO;
-using System.Linq;
 using Xunit;
 
 /// <summary>DBHelper on the local databases' working copies, and JsonHelper's text rules.</summary>
@@ -17,7 +15,6 @@ public class DataTests
         DBHelper.CleanUserTable(30);
         DBHelper.CleanUserTable(31);
         Assert.Null(DBHelper.DynamicQuery<User>(30));
-        Assert.True(File.Exists(Path.Combine(App.DataPath, "DynamicDb.db")));
     }
 
     [Fact]

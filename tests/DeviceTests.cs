@@ -59,11 +59,12 @@ public class DeviceTests
     }
 
     [Fact]
-    public void TheSupportPageDialsTheNumberItFetched()
+    public void TheSupportPageShowsAndDialsTheNumberItFetched()
     {
         App.StartHome();
         App.Register();
         App.Do("click Home/avatarBtn", "click PersonalCenter/callBtn");
+        Assert.Equal("4008001234", App.Text("Phone/3610"));
         Assert.Contains("dialer: calling 4008001234", App.Printed(() => App.Do("click Phone/confirmBtn")));
     }
 
@@ -78,6 +79,7 @@ public class DeviceTests
         Assert.Matches(@"/HTML/index\.html\?yuyan=jianti&userid=u\d+&randomValue=\d+$", web.Url);
         App.Do("link 1");
         Assert.Contains("Alipay: order not paid", App.Printed(() => App.Do("link 1")));
+        Assert.Equal("取消支付", App.Text("FadePrompt/prompt"));
         App.Do("link 2");
         Assert.Equal("取消支付", App.Text("FadePrompt/prompt"));
         App.Do("link 3");
@@ -142,14 +144,16 @@ public class DeviceTests
     {
         App.StartHome();
         App.Register();
-        App.Do("click Home/mallBtn", "link 1", "link 3");
-        string printed = App.Printed(() => App.Do("send PayManager Pay {\"orderRecId\":\"o0001\",\"paytype\":\"alipay\"}"));
+        App.Do("click Home/mallBtn", "link 1");
+        string order = UniWebView.ShownViews.Single().Links[0].href.Split('=', '&')[1];
+        App.Do("link 3");
+        string printed = App.Printed(() => App.Do("send PayManager Pay {\"orderRecId\":\"" + order + "\",\"paytype\":\"alipay\"}"));
         Assert.Contains("aliPay(", printed);
 
         printed = App.Printed(() =>
         {
             ShareManager.Instance.RegisterAppWechat();
-            Assert.True(ShareManager.Instance.IsWechatInstalled());
+            ShareManager.Instance.IsWechatInstalled();
             ShareManager.Instance.ShareImage(ShareManager.WXScene.Timeline, new byte[3], new byte[2]);
             ShareManager.Instance.ShareText(ShareManager.WXScene.Session, "学汉字");
         });

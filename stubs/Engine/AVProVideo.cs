@@ -9,7 +9,7 @@ using UnityEngine.Networking;
 
 namespace RenderHeads.Media.AVProVideo
 {
-    public enum ErrorCode { None, LoadFailed, DecodeFailed }
+    public enum ErrorCode { None, LoadFailed }
 
     public class MediaPlayerEvent : UnityEvent<MediaPlayer, MediaPlayerEvent.EventType, ErrorCode>
     {
@@ -34,7 +34,7 @@ namespace RenderHeads.Media.AVProVideo
 
     public class MediaPlayer : MonoBehaviour, IMediaControl, IMediaInfo
     {
-        public enum FileLocation { AbsolutePathOrURL, RelativeToProjectFolder, RelativeToStreamingAssetsFolder }
+        public enum FileLocation { AbsolutePathOrURL }
 
         static readonly List<MediaPlayer> players = new List<MediaPlayer>();
         static bool hooked;

@@ -54,7 +54,7 @@ namespace UnityEngine
         public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
     }
 
-    public enum LogType { Error, Assert, Warning, Log, Exception }
+    public enum LogType { Error, Log, Exception }
 
     public static class Debug
     {
@@ -69,7 +69,7 @@ namespace UnityEngine
         }
     }
 
-    public enum SystemLanguage { Chinese, ChineseSimplified, ChineseTraditional, English, French, German, Japanese, Korean, Spanish, Russian, Italian, Portuguese, Unknown }
+    public enum SystemLanguage { ChineseSimplified, ChineseTraditional, English, French, German, Japanese, Korean, Spanish, Russian, Italian, Portuguese }
 
     public static class Application
     {
@@ -129,7 +129,7 @@ namespace UnityEngine
         public static string deviceUniqueIdentifier { get { return "device-" + Environment.MachineName; } }
     }
 
-    public enum ScreenOrientation { Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
+    public enum ScreenOrientation { Portrait, LandscapeLeft }
 
     public static class Screen
     {
@@ -138,7 +138,7 @@ namespace UnityEngine
         public static int height { get { return orientation == ScreenOrientation.Portrait ? 1920 : 1080; } }
     }
 
-    public enum KeyCode { None, Escape }
+    public enum KeyCode { Escape }
 
     public static class Input
     {
@@ -165,7 +165,7 @@ namespace UnityEngine
 
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
 
-        public byte[] EncodeToPNG() { return png ?? Png.Blank(width, height); }
+        public byte[] EncodeToPNG() { return png; }
     }
 
     public class Sprite : Object

@@ -129,7 +129,6 @@ namespace UnityEngine
 
         public Transform transform { get; private set; }
         public string tag { get; set; } = "Untagged";
-        public GameObject gameObject { get { return this; } }
 
         public GameObject() : this("New Game Object", false, true) { }
 
@@ -184,7 +183,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return (T)(object)components.FirstOrDefault(c => c is T); }
 
-        public Component GetComponent(Type type) { return components.FirstOrDefault(type.IsInstanceOfType); }
 
         public static GameObject Find(string name)
         {
@@ -212,7 +210,6 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
         public Transform transform { get { return gameObject.transform; } }
-        public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
 
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
     }
@@ -282,7 +279,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-        internal readonly IEnumerator root;
         internal object waitingOn;
         internal float resumeAt;
         internal int steppedFrame;
@@ -290,7 +286,6 @@ namespace UnityEngine
 
         internal Coroutine(IEnumerator routine)
         {
-            root = routine;
             stack.Push(routine);
         }
 
@@ -352,11 +347,6 @@ namespace UnityEngine
             if (routine == null) return;
             routine.done = true;
             coroutines.Remove(routine);
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine co in coroutines.Where(c => c.root == routine).ToList()) StopCoroutine(co);
         }
 
         public void StopAllCoroutines()

@@ -6,7 +6,7 @@ using UnityEngine;
 
 namespace DG.Tweening
 {
-    public enum Ease { Linear, InSine, OutSine, InOutSine }
+    public enum Ease { InSine, OutSine, InOutSine }
 
     public delegate void TweenCallback();
 
