@@ -126,8 +126,11 @@ public static class CourseServer
             lock (gate)
             {
                 JsonNode c = characters.FirstOrDefault(x => S(x.AsObject(), "Id") == id);
-                if (c != null) c["BoFangShuLiang"] = c["BoFangShuLiang"].GetValue<int>() + 1;
-                Save();
+                if (c != null)
+                {
+                    c["BoFangShuLiang"] = c["BoFangShuLiang"].GetValue<int>() + 1;
+                    Save();
+                }
                 return Results.Json(new { Flag = c != null, Message = c == null ? NotFound : Ok, Data = "", StateCode = "" }, Json);
             }
         });
