@@ -80,7 +80,10 @@ public class DeviceTests
         App.Do("link 1");
         Assert.Contains("Alipay: order not paid", App.Printed(() => App.Do("link 1")));
         Assert.Equal("取消支付", App.Text("FadePrompt/prompt"));
+        App.Do("wait 1.6");
+        Assert.False(App.Shows(ViewIndex.FadePrompt));
         App.Do("link 2");
+        Assert.True(App.Shows(ViewIndex.FadePrompt));
         Assert.Equal("取消支付", App.Text("FadePrompt/prompt"));
         App.Do("link 3");
         Assert.Empty(UniWebView.ShownViews);
