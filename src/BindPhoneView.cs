@@ -23,6 +23,8 @@ public class BindPhoneView : View
     private InputField smsInput;
     [SerializeField]
     private GameObject curPrompt;
+    /// <summary>Prompts shown so far; only the latest one's timer hides curPrompt.</summary>
+    private int promptCount = 0;
     [SerializeField]
     private Text promptText;
 
@@ -136,11 +138,12 @@ public class BindPhoneView : View
     /// </summary>
     private IEnumerator ShowPrompt(string atlas)
     {
+        int promptId = ++promptCount;
         curPrompt.SetActive(true);
         promptText.font = fonts[LanguageSettings.CurrentLanguage];
         promptText.text = LanguageSettings.GetText(atlas);
         yield return new WaitForSeconds(2f);
-        curPrompt.SetActive(false);
+        if (promptId == promptCount) curPrompt.SetActive(false);
     }
 
     private void SmsResponseCallback(string msg)

@@ -35,8 +35,8 @@ public class ChallengePromptView : View
             texts[i].text.fontSize = texts[i].fontSize[LanguageSettings.CurrentLanguage];
         }
 
-        // Every Refresh starts a new timer, so reopening within three seconds can close it early
-        // from the older timer.
+        // Every Refresh starts the timer again.
+        StopAllCoroutines();
         StartCoroutine(ClosePrompt());
     }
 

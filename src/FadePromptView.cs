@@ -28,6 +28,7 @@ public class FadePromptView : View
         // Moved to last sibling so it draws above views already open.
         transform.SetAsLastSibling();
         prompt.text = PromptHelper.Msg;
+        StopAllCoroutines();
         StartCoroutine(DelayClose());
     }
 

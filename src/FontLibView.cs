@@ -28,6 +28,8 @@ public class FontLibView : View
     private Scrollbar scrollbar;
     [SerializeField]
     private GameObject curPrompt;
+    /// <summary>Prompts shown so far; only the latest one's timer hides curPrompt.</summary>
+    private int promptCount = 0;
     [SerializeField]
     private Text promptText;
 
@@ -44,6 +46,10 @@ public class FontLibView : View
     /// Gates paging: only one page request at a time, and off while a search result is shown.
     /// </summary>
     private bool isRefresh = true;
+    /// <summary>
+    /// Set while a search result is shown, so no page is asked for or added to it.
+    /// </summary>
+    private bool isSearch = false;
 
     [SerializeField]
     private TextExtra[] texts;
@@ -90,6 +96,7 @@ public class FontLibView : View
         searchCondition.text = string.Empty;
         scrollbar.value = 1f;
         isRefresh = true;
+        isSearch = false;
         pageIndex = 2;
         StartCoroutine(HttpHelper.SendRequest(PostDataHelper.ZiKuList, UrlHelper.ZiKuList, ResponseCallback));
     }
@@ -105,6 +112,7 @@ public class FontLibView : View
         scrollbar.value = 1f;
         // Search results are not paged.
         isRefresh = false;
+        isSearch = true;
         pageIndex = 2;
         PostDataHelper.GenerateZiKuList(searchCondition.text);
         StartCoroutine(HttpHelper.SendRequest(PostDataHelper.ZiKuList, UrlHelper.ZiKuList, ResponseCallback));
@@ -116,6 +124,7 @@ public class FontLibView : View
         noDataImage.SetActive(false);
         scrollbar.value = 1f;
         isRefresh = true;
+        isSearch = false;
         pageIndex = 2;
         PostDataHelper.GenerateZiKuList("");
         StartCoroutine(HttpHelper.SendRequest(PostDataHelper.ZiKuList, UrlHelper.ZiKuList, ResponseCallback));
@@ -176,7 +185,7 @@ public class FontLibView : View
     private void RefreshCallback(string msg)
     {
         RecZiKuList rec = JsonHelper.ParseMsg<RecZiKuList>(msg);
-        if (rec.Message == MsgHelper.Success)
+        if (rec.Message == MsgHelper.Success && !isSearch)
         {
             if (rec.Data.Count > 0)
             {
@@ -184,6 +193,8 @@ public class FontLibView : View
                 {
                     Instantiate(characterItem, characterItemParent).GetComponent<CharacterItem>().Set(rec.Data[i]);
                 }
+                RectTransform content = characterItemParent.GetComponent<RectTransform>();
+                content.sizeDelta = new Vector2(content.sizeDelta.x, itemSize * Mathf.CeilToInt(characterItemParent.childCount / 3f));
                 // Only a page with items advances pageIndex; the one-second wait keeps a bottom
                 // scroll from firing straight away.
                 pageIndex++;
@@ -200,20 +211,21 @@ public class FontLibView : View
     }
 
     /// <summary>
-    /// Turns paging back on after one second.
+    /// Turns paging back on after one second, unless a search result is shown.
     /// </summary>
     private IEnumerator CanRefresh()
     {
         yield return new WaitForSeconds(1f);
-        isRefresh = true;
+        isRefresh = !isSearch;
     }
 
     private IEnumerator ShowPrompt(string atlas)
     {
+        int promptId = ++promptCount;
         curPrompt.SetActive(true);
         promptText.font = fonts[LanguageSettings.CurrentLanguage];
         promptText.text = LanguageSettings.GetText(atlas);
         yield return new WaitForSeconds(0.5f);
-        curPrompt.SetActive(false);
+        if (promptId == promptCount) curPrompt.SetActive(false);
     }
 }

@@ -346,13 +346,13 @@ public class HomeView : View
 
     /// <summary>
     /// Runs through refreshAction; it reuses the UserHelper values from the last sign-in, so it
-    /// assumes NickName and HeadImgUrl were set for non-visitor users.
+    /// assumes NickName was set for non-visitor users; an empty HeadImgUrl takes the visitor avatar.
     /// </summary>
     private void AutoRefresh()
     {
         User lastLoginUser = DBHelper.DynamicQuery<User>(1);
 
-        if (lastLoginUser.Status != LoginTypeStr.Visitor)
+        if (lastLoginUser.Status != LoginTypeStr.Visitor && !string.IsNullOrEmpty(UserHelper.HeadImgUrl))
         {
             SetAvatarFromWeb(UserHelper.HeadImgUrl, lastLoginUser.Status);
         }

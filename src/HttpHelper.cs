@@ -42,6 +42,7 @@ public class HttpHelper
                 callback(result);
             }
         }
+        request.Dispose();
     }
 
     public static IEnumerator SendRequest(string url, Action<string> callback = null)
@@ -63,6 +64,7 @@ public class HttpHelper
                 callback(www.downloadHandler.text);
             }
         }
+        www.Dispose();
     }
 
     public static IEnumerator GetSprite(string url, Action<Sprite> callback = null)
@@ -79,10 +81,8 @@ public class HttpHelper
         }
         else
         {
-            // The texture created here is replaced on the next line; the sprite always takes the
-            // downloaded image's own size.
-            Texture2D tex = new Texture2D(157, 157);
-            tex = downloadHandlerTex.texture;
+            // The sprite always takes the downloaded image's own size.
+            Texture2D tex = downloadHandlerTex.texture;
 
             // The pivot sits at the centre of the sprite.
             Sprite sp = Sprite.Create(tex, new Rect(0f, 0f, tex.width, tex.height), new Vector2(0.5f, 0.5f));
@@ -91,6 +91,7 @@ public class HttpHelper
                 callback(sp);
             }
         }
+        request.Dispose();
     }
 
     public static IEnumerator GetTexture(string url, Action<byte[]> callback = null)
@@ -106,15 +107,16 @@ public class HttpHelper
         }
         else
         {
-            Texture2D tex = new Texture2D(150, 150);
-            tex = downloadHandlerTex.texture;
+            Texture2D tex = downloadHandlerTex.texture;
             // Re-encodes to PNG whatever format was downloaded; the texture was created readable
             // so EncodeToPNG can read its pixels.
             byte[] bytes = tex.EncodeToPNG();
+            UnityEngine.Object.Destroy(tex);
             if (callback != null)
             {
                 callback(bytes);
             }
         }
+        request.Dispose();
     }
 }

@@ -28,6 +28,8 @@ public class LoginView : View
 
     [SerializeField]
     private GameObject curPrompt;
+    /// <summary>Prompts shown so far; only the latest one's timer hides curPrompt.</summary>
+    private int promptCount = 0;
     [SerializeField]
     private Text promptText;
 
@@ -123,7 +125,11 @@ public class LoginView : View
 
         string deviceId = "android";
 
+#if UNITY_ANDROID
         deviceId = "android";
+#elif UNITY_IOS
+        deviceId = "ios";
+#endif
 
         PostDataHelper.GenerateLogin(account.text, password.text, SystemInfo.deviceUniqueIdentifier, deviceId, LanguageSettings.GetLanguage());
         StartCoroutine(HttpHelper.SendRequest(PostDataHelper.Login, UrlHelper.Login, ResponseCallback));
@@ -140,16 +146,17 @@ public class LoginView : View
     }
 
     /// <summary>
-    /// Shows a localized message for 2 seconds; overlapping calls share one panel, so an earlier
-    /// coroutine may hide a newer message.
+    /// Shows a localized message for 2 seconds; overlapping calls share one panel, which the
+    /// latest call's timer hides.
     /// </summary>
     private IEnumerator ShowPrompt(string atlas)
     {
+        int promptId = ++promptCount;
         curPrompt.SetActive(true);
         promptText.font = fonts[LanguageSettings.CurrentLanguage];
         promptText.text = LanguageSettings.GetText(atlas);
         yield return new WaitForSeconds(2.0f);
-        curPrompt.SetActive(false);
+        if (promptId == promptCount) curPrompt.SetActive(false);
     }
 
     private void CloseAllPrompts()

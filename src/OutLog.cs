@@ -22,6 +22,10 @@ public class OutLog : MonoBehaviour
         //第二步 输出的结果在 HandleLog进行处理
         Application.logMessageReceived += HandleLog;
     }
+    void OnDestroy()
+    {
+        Application.logMessageReceived -= HandleLog;
+    }
     void Update()
     {
         if (logText.Count > 0)

@@ -25,6 +25,8 @@ public class PasswordView : View
     private Button confirmBtn;
     [SerializeField]
     private GameObject curPrompt;
+    /// <summary>Prompts shown so far; only the latest one's timer hides curPrompt.</summary>
+    private int promptCount = 0;
     [SerializeField]
     private Text promptText;
 
@@ -141,15 +143,14 @@ public class PasswordView : View
 
     private IEnumerator ShowPrompt(string atlas)
     {
+        int promptId = ++promptCount;
         curPrompt.SetActive(true);
         promptText.font = fonts[LanguageSettings.CurrentLanguage];
         promptText.text = LanguageSettings.GetText(atlas);
 
-        // Each call starts its own coroutine, so an earlier prompt's timer can hide a newer prompt
-        // before its two seconds are up.
         yield return new WaitForSeconds(2f);
 
-        curPrompt.SetActive(false);
+        if (promptId == promptCount) curPrompt.SetActive(false);
     }
 
     private void CloseAllPrompts()

@@ -156,7 +156,7 @@ public class PostDataHelper
         {
             userName = userName,
             pwd = pwd,
-            deviceToken = "",
+            deviceToken = deviceToken,
             deviceType = deviceType,
             YuYan = lang
         };

@@ -25,6 +25,8 @@ public class RegisterView : View
     private Button confirmBtn;
     [SerializeField]
     private GameObject curPrompt;
+    /// <summary>Prompts shown so far; only the latest one's timer hides curPrompt.</summary>
+    private int promptCount = 0;
     [SerializeField]
     private Text promptText;
     [SerializeField]
@@ -192,12 +194,13 @@ public class RegisterView : View
     /// </summary>
     private IEnumerator ShowPrompt(string atlas)
     {
+        int promptId = ++promptCount;
         curPrompt.SetActive(true);
         promptText.text = LanguageSettings.GetText(atlas);
 
         yield return new WaitForSeconds(2f);
 
-        curPrompt.SetActive(false);
+        if (promptId == promptCount) curPrompt.SetActive(false);
     }
 
     private void CloseAllPrompts()

@@ -30,9 +30,8 @@ public class View : MonoBehaviour
     #region 继承方法
     protected virtual void Awake()
     {
-        // Dictionary.Add throws if two pages share a viewIndex, so each index must be unique in
-        // the scene.
-        viewDic.Add(viewIndex, this);
+        // A page loaded again with its scene takes the place of the old one under its viewIndex.
+        viewDic[viewIndex] = this;
 
         Close();
     }

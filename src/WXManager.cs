@@ -131,6 +131,11 @@ public class WXManager : MonoBehaviour
                 View.OpenViewInStack(ViewIndex.BindPhone);
             }
         }
+        else
+        {
+            PromptHelper.Msg = recLoginFastNew.Message;
+            View.OpenViewNoStack(ViewIndex.FadePrompt);
+        }
     }
 
     string FilterHeadImg(string headImgUrl)

@@ -61,7 +61,8 @@ public class AccountTests
 
         App.StartHome("en_US.UTF-8", App.DataPath);
         Assert.Equal("Visitor", App.Text("Home/nickName"));
-        App.Login(phone);
+        string sent = App.Printed(() => App.Login(phone));
+        Assert.Contains("\"deviceToken\":\"" + UnityEngine.SystemInfo.deviceUniqueIdentifier + "\"", sent);
         Assert.Equal("Ale...", App.Text("Home/nickName"));
         Assert.Equal("touxiang_04.png", App.Get<Image>("Home/avatarImg").sprite.texture.name);
 

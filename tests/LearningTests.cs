@@ -62,6 +62,7 @@ public class LearningTests
 
         App.Do("drag FontLib/scrollbar 0");
         Assert.Equal(43, Shown("CharacterItem/characterText").Length);
+        Assert.Equal(15 * 100, App.Get<RectTransform>("FontLib/characterItemParent").sizeDelta.y);
         App.Do("drag FontLib/scrollbar 0.5", "wait 1.1", "drag FontLib/scrollbar 0");
         Assert.Equal("没有更多了", App.Text("FontLib/curPrompt/promptText"));
         Assert.Equal(43, Shown("CharacterItem/characterText").Length);

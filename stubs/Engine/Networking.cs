@@ -87,6 +87,9 @@ namespace UnityEngine.Networking
 
         public void SetRequestHeader(string name, string value) { headers[name] = value; }
 
+        /// <summary>Releases the request's handlers and their data.</summary>
+        public void Dispose() { uploadHandler = null; downloadHandler = null; }
+
         /// <summary>The address the request goes to: the setting's host, with the code's path and query.</summary>
         public static string Redirect(string address)
         {
