@@ -136,12 +136,12 @@ public class BindPhoneView : View
     /// Each call starts its own coroutine, so an earlier one can hide a newer prompt before its two
     /// seconds are up.
     /// </summary>
-    private IEnumerator ShowPrompt(string atlas)
+    private IEnumerator ShowPrompt(string textId)
     {
         int promptId = ++promptCount;
         curPrompt.SetActive(true);
         promptText.font = fonts[LanguageSettings.CurrentLanguage];
-        promptText.text = LanguageSettings.GetText(atlas);
+        promptText.text = LanguageSettings.GetText(textId);
         yield return new WaitForSeconds(2f);
         if (promptId == promptCount) curPrompt.SetActive(false);
     }

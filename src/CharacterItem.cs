@@ -30,31 +30,31 @@ public class CharacterItem : MonoBehaviour
     {
         this.data = data;
 
-        string tempText = string.Empty;
+        string characterString = string.Empty;
         string commentString = string.Empty;
         int textLength = 1;
         switch (LanguageSettings.CurrentLanguage)
         {
             case 0:
-                tempText = data.JianTiZi;
+                characterString = data.JianTiZi;
                 commentString = data.JParaphrase;
                 break;
             case 1:
-                tempText = data.FanTiZi;
+                characterString = data.FanTiZi;
                 commentString = data.JParaphrase;
                 break;
             case 2:
-                tempText = data.FanTiZi;
+                characterString = data.FanTiZi;
                 commentString = data.FParaphrase;
                 break;
         }
-        if (!string.IsNullOrEmpty(tempText))
+        if (!string.IsNullOrEmpty(characterString))
         {
-            textLength = tempText.Split('-').Length;
+            textLength = characterString.Split('-').Length;
         }
         
 
-        characterText.text = tempText;
+        characterText.text = characterString;
 
         commentText.text = commentString;
 

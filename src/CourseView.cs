@@ -22,7 +22,7 @@ public class CourseView : View
     /// Stays at its previous value when fenlei matches no case, so the scroll position is then
     /// saved under the last grade shown.
     /// </summary>
-    private int courseFeiLei;
+    private int courseFenLei;
     [SerializeField]
     private Button returnBtn;
     [SerializeField]
@@ -69,27 +69,27 @@ public class CourseView : View
         {
             case "1":
                 title.text = LanguageSettings.GetText("1108");
-                courseFeiLei = (int)FenLei.j1;
+                courseFenLei = (int)FenLei.j1;
                 break;
             case "2":
                 title.text = LanguageSettings.GetText("1109");
-                courseFeiLei = (int)FenLei.j2;
+                courseFenLei = (int)FenLei.j2;
                 break;
             case "3":
                 title.text = LanguageSettings.GetText("1110");
-                courseFeiLei = (int)FenLei.j3;
+                courseFenLei = (int)FenLei.j3;
                 break;
             case "4":
                 title.text = LanguageSettings.GetText("1111");
-                courseFeiLei = (int)FenLei.z1;
+                courseFenLei = (int)FenLei.z1;
                 break;
             case "5":
                 title.text = LanguageSettings.GetText("1112");
-                courseFeiLei = (int)FenLei.z2;
+                courseFenLei = (int)FenLei.z2;
                 break;
             case "6":
                 title.text = LanguageSettings.GetText("1113");
-                courseFeiLei = (int)FenLei.z3;
+                courseFenLei = (int)FenLei.z3;
                 break;
             default:
                 break;
@@ -102,7 +102,7 @@ public class CourseView : View
     {
         // The scroll value is stored as a string and read back with Convert.ToSingle in
         // ResponseCallback.
-        DBHelper.ModifyUserTable(courseFeiLei, courseSlider.value.ToString());
+        DBHelper.ModifyUserTable(courseFenLei, courseSlider.value.ToString());
         CloseView();
     }
 
@@ -135,7 +135,7 @@ public class CourseView : View
 
             // Restores the saved position for this grade; with nothing saved it starts at 1, the
             // top of the list.
-            User user = DBHelper.DynamicQuery<User>(courseFeiLei);
+            User user = DBHelper.DynamicQuery<User>(courseFenLei);
             if (user != null)
             {
                 courseSlider.value = Convert.ToSingle(user.Status);

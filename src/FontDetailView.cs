@@ -142,7 +142,7 @@ public class FontDetailView : View
                             video = UrlHelper.Server + recZiKuInfo.Data.JianTiShiPin;
 
                             PostDataHelper.GenerateZiKuBoFangLiang(recZiKuInfo.Data.Id);
-                            StartCoroutine(HttpHelper.SendRequest(PostDataHelper.ZiKuBoFangLing));
+                            StartCoroutine(HttpHelper.SendRequest(PostDataHelper.ZiKuBoFangLiang));
                         }
                         vedioControl.LoadVedio(video);
                         break;
@@ -184,7 +184,7 @@ public class FontDetailView : View
                             video = UrlHelper.Server + recZiKuInfo.Data.FanTiShiPin;
 
                             PostDataHelper.GenerateZiKuBoFangLiang(recZiKuInfo.Data.Id);
-                            StartCoroutine(HttpHelper.SendRequest(PostDataHelper.ZiKuBoFangLing));
+                            StartCoroutine(HttpHelper.SendRequest(PostDataHelper.ZiKuBoFangLiang));
                         }
                         vedioControl.LoadVedio(video);
                         break;
@@ -224,7 +224,7 @@ public class FontDetailView : View
                             video = UrlHelper.Server + recZiKuInfo.Data.FanTiShiPin;
 
                             PostDataHelper.GenerateZiKuBoFangLiang(recZiKuInfo.Data.Id);
-                            StartCoroutine(HttpHelper.SendRequest(PostDataHelper.ZiKuBoFangLing));
+                            StartCoroutine(HttpHelper.SendRequest(PostDataHelper.ZiKuBoFangLiang));
                         }
                         vedioControl.LoadVedio(video);
                         break;

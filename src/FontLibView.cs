@@ -219,12 +219,12 @@ public class FontLibView : View
         isRefresh = !isSearch;
     }
 
-    private IEnumerator ShowPrompt(string atlas)
+    private IEnumerator ShowPrompt(string textId)
     {
         int promptId = ++promptCount;
         curPrompt.SetActive(true);
         promptText.font = fonts[LanguageSettings.CurrentLanguage];
-        promptText.text = LanguageSettings.GetText(atlas);
+        promptText.text = LanguageSettings.GetText(textId);
         yield return new WaitForSeconds(0.5f);
         if (promptId == promptCount) curPrompt.SetActive(false);
     }

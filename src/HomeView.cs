@@ -134,16 +134,16 @@ public class HomeView : View
 
         //登录显示
 
-        var SysUser = DBHelper.DynamicQuery<User>(5);
+        var autoLoginData = DBHelper.DynamicQuery<User>(5);
         // Status "0" shows the visitor avatar and name; "1" re-sends the sign-in for the last
         // login type; any other value leaves the avatar and nickname as they were.
-        if (SysUser.Status == "0")
+        if (autoLoginData.Status == "0")
         {
             //游客登录，显示统一头像
             SetAvatarFromWeb(UrlHelper.TouXiang_04, LoginTypeStr.Visitor);
             nickName.text = LanguageSettings.GetText("1105");
         }
-        else if (SysUser.Status == "1")
+        else if (autoLoginData.Status == "1")
         {
             User lastLoginUser = DBHelper.DynamicQuery<User>(1);
 

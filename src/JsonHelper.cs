@@ -46,7 +46,7 @@ public class JsonHelper
         return str;
     }
 
-    private static readonly string[] s = { "\n" };
+    private static readonly string[] lineSeparators = { "\n" };
 
     /// <summary>
     /// Counts lines after unescaping, so a literal "\n" sequence in the text counts as a break; an
@@ -55,7 +55,7 @@ public class JsonHelper
     public static int CalculateRow(string str)
     {
         str = Regex.Unescape(str);
-        string[] lines = str.Split(s, StringSplitOptions.None);
+        string[] lines = str.Split(lineSeparators, StringSplitOptions.None);
         return lines.Length;
     }
 
@@ -113,7 +113,7 @@ public class JsonHelper
         str = Regex.Unescape(str);
         str = HttpUtility.HtmlDecode(str);
         str = RegexHelper.StripTagsRegexCompiled(str);
-        string[] lines = str.Split(s, StringSplitOptions.None);
+        string[] lines = str.Split(lineSeparators, StringSplitOptions.None);
         int extraRows = 0;
         for (int i = 0; i < lines.Length; i++)
         {

@@ -4,13 +4,13 @@ public class LoginStatus
 {
     public static void AutoLogin()
     {
-        User isAutoUser = DBHelper.DynamicQuery<User>(5);
+        User autoLoginData = DBHelper.DynamicQuery<User>(5);
 
-        if (isAutoUser != null)
+        if (autoLoginData != null)
         {
-            if (isAutoUser.Status != "0")
+            if (autoLoginData.Status != "0")
             {
-                if (isAutoUser.Status == "1")
+                if (autoLoginData.Status == "1")
                 {
                     User loginTypeData = DBHelper.DynamicQuery<User>(1);
 
@@ -21,23 +21,23 @@ public class LoginStatus
 
                         if (phoneData != null && pwdData != null)
                         {
-                            string otherInfo = "android";
+                            string deviceType = "android";
 #if UNITY_ANDROID
-                            otherInfo = "android";
+                            deviceType = "android";
 #elif UNITY_IOS
-                            otherInfo = "ios";
+                            deviceType = "ios";
 #endif
 
-                            PostDataHelper.GenerateLogin(phoneData.Status, pwdData.Status, SystemInfo.deviceUniqueIdentifier, otherInfo, LanguageSettings.GetLanguage());
+                            PostDataHelper.GenerateLogin(phoneData.Status, pwdData.Status, SystemInfo.deviceUniqueIdentifier, deviceType, LanguageSettings.GetLanguage());
                         }
                     }
                     else if (loginTypeData.Status == LoginTypeStr.WeChat)
                     {
                         User weChatIdData = DBHelper.DynamicQuery<User>(12);
                         User weChatNickNameData = DBHelper.DynamicQuery<User>(22);
-                        User weChatheadImageData = DBHelper.DynamicQuery<User>(21);
+                        User weChatHeadImageData = DBHelper.DynamicQuery<User>(21);
 
-                        PostDataHelper.GenerateLoginFastNew("WX", weChatIdData.Status, weChatNickNameData.Status, weChatheadImageData.Status, LanguageSettings.GetLanguage());
+                        PostDataHelper.GenerateLoginFastNew("WX", weChatIdData.Status, weChatNickNameData.Status, weChatHeadImageData.Status, LanguageSettings.GetLanguage());
                     }
                 }
             }

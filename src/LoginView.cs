@@ -76,11 +76,11 @@ public class LoginView : View
         account.text = string.Empty;
         password.text = string.Empty;
 
-        var SysUser = DBHelper.DynamicQuery<User>(string.Format("select * from user where id = {0}", 2));
+        var phoneData = DBHelper.DynamicQuery<User>(string.Format("select * from user where id = {0}", 2));
 
-        if (SysUser != null)
+        if (phoneData != null)
         {
-            account.text = SysUser.Status;
+            account.text = phoneData.Status;
         }
     }
 
@@ -123,15 +123,15 @@ public class LoginView : View
             return;
         }
 
-        string deviceId = "android";
+        string deviceType = "android";
 
 #if UNITY_ANDROID
-        deviceId = "android";
+        deviceType = "android";
 #elif UNITY_IOS
-        deviceId = "ios";
+        deviceType = "ios";
 #endif
 
-        PostDataHelper.GenerateLogin(account.text, password.text, SystemInfo.deviceUniqueIdentifier, deviceId, LanguageSettings.GetLanguage());
+        PostDataHelper.GenerateLogin(account.text, password.text, SystemInfo.deviceUniqueIdentifier, deviceType, LanguageSettings.GetLanguage());
         StartCoroutine(HttpHelper.SendRequest(PostDataHelper.Login, UrlHelper.Login, ResponseCallback));
     }
 
@@ -149,12 +149,12 @@ public class LoginView : View
     /// Shows a localized message for 2 seconds; overlapping calls share one panel, which the
     /// latest call's timer hides.
     /// </summary>
-    private IEnumerator ShowPrompt(string atlas)
+    private IEnumerator ShowPrompt(string textId)
     {
         int promptId = ++promptCount;
         curPrompt.SetActive(true);
         promptText.font = fonts[LanguageSettings.CurrentLanguage];
-        promptText.text = LanguageSettings.GetText(atlas);
+        promptText.text = LanguageSettings.GetText(textId);
         yield return new WaitForSeconds(2.0f);
         if (promptId == promptCount) curPrompt.SetActive(false);
     }

@@ -59,7 +59,7 @@ public class MessageView : View
 
         //订单消息
         
-        StartCoroutine(HttpHelper.SendRequest(PostDataHelper.MessageList, UrlHelper.OrderMessageList, ResponseCallback2));
+        StartCoroutine(HttpHelper.SendRequest(PostDataHelper.MessageList, UrlHelper.OrderMessageList, OrderResponseCallback));
 
         // The empty-state images are hidden before the replies arrive; each callback shows its
         // image only when the reply has no data.
@@ -138,7 +138,7 @@ public class MessageView : View
     /// Same rules as the system list, but filtered on YTitle for English and Title otherwise, and
     /// marked as order messages.
     /// </summary>
-    private void ResponseCallback2(string msg)
+    private void OrderResponseCallback(string msg)
     {
         for (int i = 0; i < orderMessageParent.childCount; i++)
         {

@@ -141,12 +141,12 @@ public class PasswordView : View
         StartCoroutine(HttpHelper.SendRequest(PostDataHelper.FindPwd, UrlHelper.ResetNewPwd, ResponseCallback));
     }
 
-    private IEnumerator ShowPrompt(string atlas)
+    private IEnumerator ShowPrompt(string textId)
     {
         int promptId = ++promptCount;
         curPrompt.SetActive(true);
         promptText.font = fonts[LanguageSettings.CurrentLanguage];
-        promptText.text = LanguageSettings.GetText(atlas);
+        promptText.text = LanguageSettings.GetText(textId);
 
         yield return new WaitForSeconds(2f);
 

@@ -8,18 +8,18 @@ public class PostDataHelper
     /// The getter always writes the current user IDs before returning, so a list built before login
     /// still sends the signed-in user.
     /// </summary>
-    private static SendKeChengList kcl = new SendKeChengList();
+    private static SendKeChengList keChengList = new SendKeChengList();
     public static SendKeChengList KeChengList
     {
         get
         {
-            kcl.userId = UserHelper.UserID;
-            kcl.lastLoginId = UserHelper.LastLoginID;
-            return kcl;
+            keChengList.userId = UserHelper.UserID;
+            keChengList.lastLoginId = UserHelper.LastLoginID;
+            return keChengList;
         }
         set
         {
-            kcl = value;
+            keChengList = value;
         }
     }
 
@@ -56,7 +56,7 @@ public class PostDataHelper
 
     public static SendBindMobile BindMobile { get; set; }
 
-    public static string ZiKuBoFangLing { get; set; }
+    public static string ZiKuBoFangLiang { get; set; }
 
     public static void GenerateKeChengList(string courseID)
     {
@@ -75,20 +75,20 @@ public class PostDataHelper
     /// <summary>
     /// Always requests page 1 with 30 items.
     /// </summary>
-    public static void GenerateZiKuList(string conditon)
+    public static void GenerateZiKuList(string condition)
     {
         ZiKuList = new SendZiKuList
         {
             page = new Page(1, 30),
-            hanzi = conditon
+            hanzi = condition
         };
     }
-    public static void GenerateZiKuList(int pageIndex, string conditon = "")
+    public static void GenerateZiKuList(int pageIndex, string condition = "")
     {
         ZiKuList = new SendZiKuList
         {
             page = new Page(pageIndex, 30),
-            hanzi = conditon
+            hanzi = condition
         };
     }
 
@@ -232,20 +232,19 @@ public class PostDataHelper
 
     public static void GenerateZiKuBoFangLiang(string id)
     {
-        // Stored under the ZiKuBoFangLing name although the URL comes from ZiKuBoFangLiang.
-        ZiKuBoFangLing = string.Format(UrlHelper.ZiKuBoFangLiang, id);
+        ZiKuBoFangLiang = string.Format(UrlHelper.ZiKuBoFangLiang, id);
     }
 
     /// <summary>
     /// 获取当前时间戳
     /// </summary>
-    /// <param name="bflag"></param>
+    /// <param name="inSeconds"></param>
     /// <returns></returns>
-    public static long GetTimeStamp(bool bflag = true)
+    public static long GetTimeStamp(bool inSeconds = true)
     {
         System.TimeSpan ts = System.DateTime.UtcNow - new System.DateTime(1970, 1, 1, 0, 0, 0, 0);
         long ret;
-        if (bflag)
+        if (inSeconds)
             ret = System.Convert.ToInt64(ts.TotalSeconds);
         else
             ret = System.Convert.ToInt64(ts.TotalMilliseconds);

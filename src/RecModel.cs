@@ -42,11 +42,11 @@ public class RecGetPumpkin
 {
     public bool Flag;
     public string Message;
-    public List<ThisData> Data;
+    public List<PumpkinData> Data;
     public string StateCode;
 }
 
-public class ThisData
+public class PumpkinData
 {
     public string StepId;
     public string Word;

@@ -192,11 +192,11 @@ public class RegisterView : View
     /// <summary>
     /// Unlike PasswordView, the font is set once in Refresh rather than on each prompt.
     /// </summary>
-    private IEnumerator ShowPrompt(string atlas)
+    private IEnumerator ShowPrompt(string textId)
     {
         int promptId = ++promptCount;
         curPrompt.SetActive(true);
-        promptText.text = LanguageSettings.GetText(atlas);
+        promptText.text = LanguageSettings.GetText(textId);
 
         yield return new WaitForSeconds(2f);
 

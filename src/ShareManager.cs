@@ -38,20 +38,20 @@ public class ShareManager : MonoBehaviour
     #region Wechat Share Image/Text
     public bool IsWechatInstalled()
     {
-        var test = new AndroidJavaClass(shareUtils);
-        return test.CallStatic<bool>("IsWechatInstalled");
+        var share_utils = new AndroidJavaClass(shareUtils);
+        return share_utils.CallStatic<bool>("IsWechatInstalled");
     }
 
     public void ShareImage(ShareManager.WXScene scene, byte[] data, byte[] dataThumb)
     {
-        var test = new AndroidJavaClass(shareUtils);
-        test.CallStatic("ShareImage", (int)scene, data, dataThumb);
+        var share_utils = new AndroidJavaClass(shareUtils);
+        share_utils.CallStatic("ShareImage", (int)scene, data, dataThumb);
     }
 
     public void ShareText(ShareManager.WXScene scene, string content)
     {
-        var test = new AndroidJavaClass(shareUtils);
-        test.CallStatic("ShareText", (int)scene, content);
+        var share_utils = new AndroidJavaClass(shareUtils);
+        share_utils.CallStatic("ShareText", (int)scene, content);
     }
     #endregion 
 }

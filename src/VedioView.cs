@@ -282,7 +282,7 @@ public class VedioView : View
                     {
                         vedioUrl = UrlHelper.Server + rec.Data.JianTiShiPin;
                         PostDataHelper.GenerateZiKuBoFangLiang(rec.Data.Id);
-                        StartCoroutine(HttpHelper.SendRequest(PostDataHelper.ZiKuBoFangLing, null));
+                        StartCoroutine(HttpHelper.SendRequest(PostDataHelper.ZiKuBoFangLiang, null));
                     }
                     break;
                 case 1:
@@ -290,7 +290,7 @@ public class VedioView : View
                     {
                         vedioUrl = UrlHelper.Server + rec.Data.FanTiShiPin;
                         PostDataHelper.GenerateZiKuBoFangLiang(rec.Data.Id);
-                        StartCoroutine(HttpHelper.SendRequest(PostDataHelper.ZiKuBoFangLing, null));
+                        StartCoroutine(HttpHelper.SendRequest(PostDataHelper.ZiKuBoFangLiang, null));
                     }
                     break;
                 case 2:
@@ -298,7 +298,7 @@ public class VedioView : View
                     {
                         vedioUrl = UrlHelper.Server + rec.Data.FanTiShiPin;
                         PostDataHelper.GenerateZiKuBoFangLiang(rec.Data.Id);
-                        StartCoroutine(HttpHelper.SendRequest(PostDataHelper.ZiKuBoFangLing, null));
+                        StartCoroutine(HttpHelper.SendRequest(PostDataHelper.ZiKuBoFangLiang, null));
                     }
                     break;
                 default:
