@@ -40,13 +40,13 @@ public class ChallengeItem : MonoBehaviour
 
         switch (LanguageSettings.CurrentLanguage)
         {
-            case 0:
+            case Language.CHINESE_SIMPLIFIED:
                 challengeName.text = data.MingCheng;
                 break;
-            case 1:
+            case Language.ENGLISH:
                 challengeName.text = data.MingCheng;
                 break;
-            case 2:
+            case Language.CHINESE_TRADITIONAL:
                 challengeName.text = data.FMingCheng;
                 break;
         }

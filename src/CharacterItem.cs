@@ -35,15 +35,15 @@ public class CharacterItem : MonoBehaviour
         int textLength = 1;
         switch (LanguageSettings.CurrentLanguage)
         {
-            case 0:
+            case Language.CHINESE_SIMPLIFIED:
                 characterString = data.JianTiZi;
                 commentString = data.JParaphrase;
                 break;
-            case 1:
+            case Language.ENGLISH:
                 characterString = data.FanTiZi;
                 commentString = data.JParaphrase;
                 break;
-            case 2:
+            case Language.CHINESE_TRADITIONAL:
                 characterString = data.FanTiZi;
                 commentString = data.FParaphrase;
                 break;

@@ -80,15 +80,15 @@ public class CourseItem : MonoBehaviour
 
         switch (LanguageSettings.CurrentLanguage)
         {
-            case 0:
+            case Language.CHINESE_SIMPLIFIED:
                 name = data.MingCheng;
                 isJiantiSelect = true;
                 break;
-            case 1:
+            case Language.ENGLISH:
                 name = data.MingCheng;
                 isJiantiSelect = false;
                 break;
-            case 2:
+            case Language.CHINESE_TRADITIONAL:
                 name = data.MingCheng;
                 isJiantiSelect = false;
                 break;

@@ -8,7 +8,7 @@ public class LanguageSettings
     private static Dictionary<string, string> dicTextWithID = new Dictionary<string, string>();
 
     //0:jiantibaihua 1: yingyu 2: fantibaihua
-    public static int CurrentLanguage = 0;
+    public static int CurrentLanguage = Language.CHINESE_SIMPLIFIED;
 
     public static void InitLocalLanguage()
     {
@@ -20,7 +20,7 @@ public class LanguageSettings
 
         if (sysLang == SystemLanguage.ChineseSimplified)
         {
-            CurrentLanguage = 0;
+            CurrentLanguage = Language.CHINESE_SIMPLIFIED;
 
             for (int i = 0; i < scList.Count; i++)
             {
@@ -29,7 +29,7 @@ public class LanguageSettings
         }
         else if (sysLang == SystemLanguage.ChineseTraditional)
         {
-            CurrentLanguage = 2;
+            CurrentLanguage = Language.CHINESE_TRADITIONAL;
 
             for (int i = 0; i < scList.Count; i++)
             {
@@ -38,7 +38,7 @@ public class LanguageSettings
         }
         else
         {
-            CurrentLanguage = 1;
+            CurrentLanguage = Language.ENGLISH;
 
             for (int i = 0; i < scList.Count; i++)
             {
@@ -63,13 +63,13 @@ public class LanguageSettings
     {
         string str = string.Empty;
         switch (CurrentLanguage) {
-            case 0:
+            case Language.CHINESE_SIMPLIFIED:
                 str = "jianti";
                 break;
-            case 1:
+            case Language.ENGLISH:
                 str = "yingwen";
                 break;
-            case 2:
+            case Language.CHINESE_TRADITIONAL:
                 str = "fanti";
                 break;
             default:

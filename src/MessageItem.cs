@@ -29,7 +29,7 @@ public class MessageItem : MonoBehaviour
     {
         switch (LanguageSettings.CurrentLanguage)
         {
-            case 0:
+            case Language.CHINESE_SIMPLIFIED:
                 if (isOrderMessage)
                 {
                     MessageCache.Title = LanguageSettings.GetText("2202");
@@ -47,7 +47,7 @@ public class MessageItem : MonoBehaviour
 
                 break;
 
-            case 2:
+            case Language.CHINESE_TRADITIONAL:
                 if (isOrderMessage)
                 {
                     MessageCache.Title = LanguageSettings.GetText("2202");
@@ -65,7 +65,7 @@ public class MessageItem : MonoBehaviour
 
                 break;
 
-            case 1:
+            case Language.ENGLISH:
                 if (isOrderMessage)
                 {
                     MessageCache.Title = LanguageSettings.GetText("2202");
@@ -100,13 +100,13 @@ public class MessageItem : MonoBehaviour
 
         switch (LanguageSettings.CurrentLanguage)
         {
-            case 0:
+            case Language.CHINESE_SIMPLIFIED:
                 title = isOrderMessage ? data.Title : data.Title;
                 break;
-            case 2:
+            case Language.CHINESE_TRADITIONAL:
                 title = isOrderMessage ? data.Title : data.Title;
                 break;
-            case 1:
+            case Language.ENGLISH:
                 title = isOrderMessage ? data.YTitle : data.YTitle;
                 break;
         }

@@ -63,17 +63,17 @@ public class PolicyView : View
         RecSystemSetupInfo data = JsonHelper.ParseMsg<RecSystemSetupInfo>(str);
         if (data.Message == MsgHelper.Success)
         {
-            // Language 1 uses YContent; languages 0 and 2 both use Content, and any other index
-            // leaves the old text in place.
+            // English uses YContent; simplified and traditional Chinese both use Content, and any
+            // other language leaves the old text in place.
             switch (LanguageSettings.CurrentLanguage)
             {
-                case 0:
+                case Language.CHINESE_SIMPLIFIED:
                     content.text = data.Data.Content;
                     break;
-                case 1:
+                case Language.ENGLISH:
                     content.text = data.Data.YContent;
                     break;
-                case 2:
+                case Language.CHINESE_TRADITIONAL:
                     content.text = data.Data.Content;
                     break;
                 default:

@@ -73,17 +73,17 @@ public class ServiceView : View
         // earlier open can stay visible.
         if (rec.Message == MsgHelper.Success)
         {
-            // Languages 0 and 2 both show Content and only 1 shows YContent; any other index
-            // leaves the previous text in place.
+            // Simplified and traditional Chinese both show Content and only English shows YContent;
+            // any other language leaves the previous text in place.
             switch (LanguageSettings.CurrentLanguage)
             {
-                case 0:
+                case Language.CHINESE_SIMPLIFIED:
                     content.text = rec.Data.Content;
                     break;
-                case 1:
+                case Language.ENGLISH:
                     content.text = rec.Data.YContent;
                     break;
-                case 2:
+                case Language.CHINESE_TRADITIONAL:
                     content.text = rec.Data.Content;
                     break;
                 default:

@@ -275,9 +275,9 @@ public class VedioView : View
 
             switch (LanguageSettings.CurrentLanguage)
             {
-                // Language 0 uses the simplified video, and languages 1 and 2 both use the
-                // traditional one.
-                case 0:
+                // Simplified Chinese uses the simplified video, and English and traditional Chinese
+                // both use the traditional one.
+                case Language.CHINESE_SIMPLIFIED:
                     if (!string.IsNullOrEmpty(rec.Data.JianTiShiPin))
                     {
                         vedioUrl = UrlHelper.Server + rec.Data.JianTiShiPin;
@@ -285,7 +285,7 @@ public class VedioView : View
                         StartCoroutine(HttpHelper.SendRequest(PostDataHelper.ZiKuBoFangLiang, null));
                     }
                     break;
-                case 1:
+                case Language.ENGLISH:
                     if (!string.IsNullOrEmpty(rec.Data.FanTiShiPin))
                     {
                         vedioUrl = UrlHelper.Server + rec.Data.FanTiShiPin;
@@ -293,7 +293,7 @@ public class VedioView : View
                         StartCoroutine(HttpHelper.SendRequest(PostDataHelper.ZiKuBoFangLiang, null));
                     }
                     break;
-                case 2:
+                case Language.CHINESE_TRADITIONAL:
                     if (!string.IsNullOrEmpty(rec.Data.FanTiShiPin))
                     {
                         vedioUrl = UrlHelper.Server + rec.Data.FanTiShiPin;
