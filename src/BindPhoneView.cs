@@ -75,9 +75,7 @@ public class BindPhoneView : View
             return;
         }
 
-        string regex = RegexHelper.MobileNumber;
-        bool isMatch = Regex.IsMatch(phoneInput.text, regex);
-        if (!isMatch)
+        if (!Regex.IsMatch(phoneInput.text, RegexHelper.MobileNumber))
         {
             StartCoroutine(ShowPrompt("2107"));
             return;
@@ -97,9 +95,7 @@ public class BindPhoneView : View
             return;
         }
 
-        string regex = RegexHelper.MobileNumber;
-        bool isMatch = Regex.IsMatch(phoneInput.text, regex);
-        if (!isMatch)
+        if (!Regex.IsMatch(phoneInput.text, RegexHelper.MobileNumber))
         {
             StartCoroutine(ShowPrompt("2107"));
             return;
@@ -113,8 +109,7 @@ public class BindPhoneView : View
         }
         else
         {
-            bool isSmsNumberMatch = Regex.IsMatch(smsInput.text, RegexHelper.SmsNumber);
-            if (!isSmsNumberMatch)
+            if (!Regex.IsMatch(smsInput.text, RegexHelper.SmsNumber))
             {
                 StartCoroutine(ShowPrompt("2520"));
                 return;
@@ -133,8 +128,8 @@ public class BindPhoneView : View
     }
 
     /// <summary>
-    /// Each call starts its own coroutine, so an earlier one can hide a newer prompt before its two
-    /// seconds are up.
+    /// Each call starts its own coroutine; only the latest one's timer hides the prompt after its two
+    /// seconds.
     /// </summary>
     private IEnumerator ShowPrompt(string textId)
     {

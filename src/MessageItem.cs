@@ -101,13 +101,13 @@ public class MessageItem : MonoBehaviour
         switch (LanguageSettings.CurrentLanguage)
         {
             case Language.CHINESE_SIMPLIFIED:
-                title = isOrderMessage ? data.Title : data.Title;
+                title = data.Title;
                 break;
             case Language.CHINESE_TRADITIONAL:
-                title = isOrderMessage ? data.Title : data.Title;
+                title = data.Title;
                 break;
             case Language.ENGLISH:
-                title = isOrderMessage ? data.YTitle : data.YTitle;
+                title = data.YTitle;
                 break;
         }
 

@@ -69,10 +69,9 @@ public class PersonalInfo : View
     private void ClickReturnBtn()
     {
         // 上传数据
-        string type = "android";
 
         Debug.Log("向服务端发送新的昵称:" + UserHelper.NickName);
-        PostDataHelper.GenerateUserInfoEdit(UserHelper.HeadImgUrl, UserHelper.NickName, UserHelper.UserID, UserHelper.LastLoginID, type);
+        PostDataHelper.GenerateUserInfoEdit(UserHelper.HeadImgUrl, UserHelper.NickName, UserHelper.UserID, UserHelper.LastLoginID, "android");
         StartCoroutine(HttpHelper.SendRequest(PostDataHelper.UserInfoEdit, UrlHelper.UserInfoEdit, ResponseCallback));
     }
 

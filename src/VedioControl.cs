@@ -345,7 +345,7 @@ public class VedioControl : MonoBehaviour
             isNoVedio = false;
             noVedioPrompt.SetActive(false);
             // Autoplay is off. Playback begins through the FirstFrameReady event instead.
-            mediaPlayer.OpenVideoFromFile(RenderHeads.Media.AVProVideo.MediaPlayer.FileLocation.AbsolutePathOrURL, vedioUrl, false);
+            mediaPlayer.OpenVideoFromFile(MediaPlayer.FileLocation.AbsolutePathOrURL, vedioUrl, false);
             InitVedio(); 
         }
         else

@@ -170,9 +170,7 @@ public class WorldChallengeView : View
 
             for (int i = 0; i < rec.Data.Count; i++)
             {
-                GameObject obj = Instantiate(challengeItem, challengeItemParent);
-                ChallengeItem keCheng = obj.GetComponent<ChallengeItem>();
-                keCheng.Set(rec.Data[i]);
+                Instantiate(challengeItem, challengeItemParent).GetComponent<ChallengeItem>().Set(rec.Data[i]);
             }
 
             // For an empty list the height is set to zero and the "no courses" prompt is shown.
