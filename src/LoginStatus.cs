@@ -45,7 +45,7 @@ public class LoginStatus
         else
         {
             DBHelper.ModifyUserTable(5, "0");
-            DBHelper.ModifyUserTable(1, "1");
+            DBHelper.ModifyUserTable(1, LoginTypeStr.Visitor);
         }
 
     }

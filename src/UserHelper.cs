@@ -52,13 +52,13 @@ public class UserHelper
     public static float MusicValue { get; set; }
 
     /// <summary>
-    /// Writes user row 5 as "0" and row 1 as "1" before clearing memory, so local state shows
+    /// Writes user row 5 as "0" and row 1 as Visitor before clearing memory, so local state shows
     /// logged out even if the app stops right after.
     /// </summary>
     public static void Logout()
     {
         DBHelper.ModifyUserTable(5, "0");
-        DBHelper.ModifyUserTable(1, "1");
+        DBHelper.ModifyUserTable(1, LoginTypeStr.Visitor);
         UserID = string.Empty;
         LastLoginID = string.Empty;
         NickName = string.Empty;
@@ -66,8 +66,8 @@ public class UserHelper
         HeadImgUrl = string.Empty;
         CurrentHeadImg = null;
         ThirdPartyID = string.Empty;
-        // Login type goes back to "1" instead of being cleared.
-        LoginType = "1";
+        // Login type goes back to Visitor instead of being cleared.
+        LoginType = LoginTypeStr.Visitor;
     }
 
     /// <summary>
