@@ -21,14 +21,7 @@ public class LoginStatus
 
                         if (phoneData != null && pwdData != null)
                         {
-                            string deviceType = "android";
-#if UNITY_ANDROID
-                            deviceType = "android";
-#elif UNITY_IOS
-                            deviceType = "ios";
-#endif
-
-                            PostDataHelper.GenerateLogin(phoneData.Status, pwdData.Status, SystemInfo.deviceUniqueIdentifier, deviceType, LanguageSettings.GetLanguage());
+                            PostDataHelper.GenerateLogin(phoneData.Status, pwdData.Status, SystemInfo.deviceUniqueIdentifier, DeviceType(), LanguageSettings.GetLanguage());
                         }
                     }
                     else if (loginTypeData.Status == LoginTypeStr.WeChat)
@@ -48,6 +41,20 @@ public class LoginStatus
             DBHelper.ModifyUserTable(1, LoginTypeStr.Visitor);
         }
 
+    }
+
+    /// <summary>
+    /// The device type the phone login sends, for the sign-in and the auto-login alike.
+    /// </summary>
+    public static string DeviceType()
+    {
+        string deviceType = "android";
+#if UNITY_ANDROID
+        deviceType = "android";
+#elif UNITY_IOS
+        deviceType = "ios";
+#endif
+        return deviceType;
     }
 
     public static void LoginSuccess(string loginType, string userId, string nickname, string headImg, string phone, string pwd)

@@ -123,15 +123,7 @@ public class LoginView : View
             return;
         }
 
-        string deviceType = "android";
-
-#if UNITY_ANDROID
-        deviceType = "android";
-#elif UNITY_IOS
-        deviceType = "ios";
-#endif
-
-        PostDataHelper.GenerateLogin(account.text, password.text, SystemInfo.deviceUniqueIdentifier, deviceType, LanguageSettings.GetLanguage());
+        PostDataHelper.GenerateLogin(account.text, password.text, SystemInfo.deviceUniqueIdentifier, LoginStatus.DeviceType(), LanguageSettings.GetLanguage());
         StartCoroutine(HttpHelper.SendRequest(PostDataHelper.Login, UrlHelper.Login, ResponseCallback));
     }
 
